@@ -152,7 +152,7 @@ public class Boat : MonoBehaviour
 			
 			Transform platform = ((Platform) platforms[i]).transform;
 			for(int j =0; j < staticBoxBase.boxes.Count; j++){
-				Transform box = ((BoxBase) staticBoxBase.boxes[j]).transform;
+				Transform box = ((Box) staticBoxBase.boxes[j]).transform;
 				
 				Vector2 dist = (platform.position - box.position);
 				

@@ -132,7 +132,7 @@ public class GameScreen : MonoBehaviour {
 
 		// onAssetsComplete schedules the first buildGame, so every level asset has to exist under
 		// levelAssets before this call.
-		screenManager.game.addAsset(onAssetsComplete);
+		screenManager.game.addAsset(new LockPanel.CallbackAdapter(onAssetsComplete));
 		screenManager.game.resetSky();
 		showPanel();
 	}
@@ -383,7 +383,7 @@ public class GameScreen : MonoBehaviour {
 			buildGame(gameIndex);
 		else {
 			screenManager.AddScreen("GameEnd", dat, true);
-			screenManager.blendCloseCallback = screenManager.checkSave;
+			screenManager.blendCloseCallback = new LockPanel.CallbackAdapter(screenManager.checkSave);
 		}
 	}
 

@@ -334,7 +334,7 @@ public class Grid : MonoBehaviour {
 
 			// Passes itself as the callback, so each shape settles only after the previous one
 			// finishes; edges are refreshed once the list is exhausted.
-			box.searchAvailablePosition(this.insertSkyBoxes);
+			box.searchAvailablePosition(new LockPanel.CallbackAdapter(this.insertSkyBoxes));
 
 		}else
 			setSliceEdge();

@@ -247,7 +247,7 @@ public class Grid_origin: MonoBehaviour {
 				var boxBase = boxes[k];
 				for (var p = 0;p < boxBase.boxes.Count; p++) {
 					var box = boxBase.boxes[p];
-					if (box.transform.position == grItem.pos) {
+					if ((Vector2)box.transform.position == grItem.pos) {
 						grItem.setUnable();
 						grItem.currentBox = box;
 						box.gridItem = grItem;					

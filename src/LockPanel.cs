@@ -33,7 +33,7 @@ public class LockPanel : MonoBehaviour
 	/// <summary>
 	/// Wraps a C# method so it can be passed where a Boo ICallable is expected.
 	/// </summary>
-	private class CallbackAdapter : ICallable
+	public class CallbackAdapter : ICallable
 	{
 		private readonly Action action;
 

@@ -59,12 +59,12 @@ public class Main: MonoBehaviour {
 		promoPage = (PromoPage) GameObject.Find("Promo/PromoPage").GetComponent(typeof(PromoPage));
 		lockPanel = GameObject.Find("Promo/LockPanel").GetComponent<LockPanel>();
 		loader = GameObject.Find("XMLLoader").GetComponent<XMLLoader>();
-		loader.loadInternalSettings("appContent/colors", initColorThemes);
+		loader.loadInternalSettings("appContent/colors", new CallableAction<XmlDocument>(initColorThemes));
 	}
 
 	public virtual void initColorThemes ( XmlDocument xmlData){
 		colorThemes = xmlData;
-		loader.loadInternalSettings("appContent/content", initContentData);
+		loader.loadInternalSettings("appContent/content", new CallableAction<XmlDocument>(initContentData));
 	}
 
 	public virtual void initContentData ( XmlDocument xmlData){

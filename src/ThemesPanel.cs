@@ -97,7 +97,7 @@ public class ThemesPanel : MonoBehaviour
 
 	public void onBack()
 	{
-		screenManager.AddScreen("Start");
+		screenManager.AddScreen("Start", null, false);
 	}
 	
 	public void resetDataMain (DataMain data)
