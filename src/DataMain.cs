@@ -60,7 +60,7 @@ public class DataHarbour
 [Serializable, XmlRoot("data")]
 public class DataMain
 {
-	[XmlArrayItem("gameSettings")]
+	[XmlElement("gameSettings")]
 	public GameSettings gameSettings;
     [XmlArray("themeCollection"), XmlArrayItem("theme")]
 	public List<DataTheme> DataThemes;

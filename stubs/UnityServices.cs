@@ -48,11 +48,9 @@ namespace UnityEngine
 	{
 		/// <summary>The touches of this frame, set by the host; the mouse calls follow the first one, as on a device.</summary>
 		public static Touch[] touches = new Touch[0];
-		internal static void BeginFrame() { }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static Vector3 mousePosition { get { return touches.Length > 0 ? (Vector3)touches[0].position : lastMouse; } }
-		static Vector3 lastMouse;
+		public static Vector3 mousePosition { get { return touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero; } }
 		public static bool GetMouseButtonDown(int button) { return touches.Length > 0 && touches[0].phase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int button) { return touches.Length > 0 && touches[0].phase == TouchPhase.Ended; }
 		public static bool GetMouseButton(int button) { return touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled; }
