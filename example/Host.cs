@@ -142,8 +142,13 @@ public static class Host
 		List<MonoBehaviour> shown = new List<MonoBehaviour>();
 		foreach (GameObject root in Engine.Roots())
 			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>())
-				if (screenNames.ContainsKey(mb.GetType()) && mb.gameObject.activeInHierarchy && Math.Abs(mb.transform.position.y) < Scenes.WorldHeight / 2) shown.Add(mb);
+				if (screenNames.ContainsKey(mb.GetType()) && mb.gameObject.activeInHierarchy && OnScreen(mb.transform.position)) shown.Add(mb);
 		return shown;
+	}
+
+	static bool OnScreen(Vector3 p)
+	{
+		return Math.Abs(p.y) < Scenes.WorldHeight / 2 && Math.Abs(p.x) < Scenes.WorldHeight / 2 * Screen.width / Screen.height;
 	}
 
 	public static string Describe()
@@ -152,7 +157,7 @@ public static class Host
 		s.AppendFormat(CultureInfo.InvariantCulture, "[{0:F2}s] screens: {1}\n", Time.time, string.Join(", ", Screens()));
 		foreach (MonoBehaviour screen in Shown())
 			foreach (Text text in screen.GetComponentsInChildren<Text>())
-				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text) && OnScreen(text.transform.position))
 					s.AppendFormat("  {0}: {1}\n", Plain(text.transform.parent != null ? text.transform.parent.name + "/" + text.name : text.name), text.text);
 		return s.ToString().TrimEnd('\n');
 	}

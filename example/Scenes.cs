@@ -62,6 +62,7 @@ public static partial class Scenes
 		manager.gameEndScreen = GameEndScreen(manager);
 		manager.unlockPanel = UnlockPanel(manager);
 		GameHolder(manager);
+		Prefabs.Instances();
 
 		Main main = Add<Main>(Obj("Main"));
 		main.screenManager = manager;
@@ -215,9 +216,9 @@ public static partial class Scenes
 		manager.game.boxHolder = manager.gameScreen.boxHolder;
 		manager.game.reflectionBlend = Sprite(Obj("ReflectionBlend", manager.gameHolder, 0, -7));
 		manager.gameScreen.grid = Add<Grid>(Obj("Grid", manager.gameHolder, 0.5f, 6.5f));
-		Obj("waterline", manager.gameHolder, 0, -2.5f);
-		Prefabs.WaterReflection(manager.gameHolder, "GameWaterReflection");
-		GameObject piet = Obj("Piet", manager.gameHolder, 7, -1.5f);
+		Obj("waterline", manager.gameHolder, 7, 0);
+		Prefabs.WaterReflection(manager.gameHolder, "GameWaterReflection").autoPlay = true;
+		GameObject piet = Obj("Piet", manager.gameHolder, -8, -1.5f);
 		Add<Piet>(piet).anim = Prefabs.Anim(piet);
 		Add<TouchManager>(Obj("TouchManager", manager.gameHolder)).layerMask = LayerMask.GetMask("Boxes");
 	}

@@ -14,7 +14,7 @@ public class Convoy : UnityEngine.MonoBehaviour
 {
 	public WaterReflection waterReflection;
 	private List<string> boats;
-	private List<ConvoyBoat> convoyBoats;
+	private List<ConvoyBoat> convoyBoats = new List<ConvoyBoat>();
 	private int counter;
 	private float xPos;
 	private bool move;

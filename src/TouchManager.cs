@@ -16,7 +16,7 @@ public class TouchManager : MonoBehaviour
 	string sliceDirection;
 	string sliceStartPosition;
 	string slicePos;
-	string action;
+	string action = "stop";
 	SliceCursor sliceCursor;
 	BoxBase currentBox;
 	BoxBase firstBoxeBase = null;

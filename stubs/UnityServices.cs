@@ -335,6 +335,8 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
+		/// <summary>Every layer but "Ignore Raycast", as in Unity.</summary>
+		public const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		internal static void Reset() { touching.Clear(); }
 
@@ -345,15 +347,15 @@ namespace UnityEngine
 			return all.FindAll(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, -1); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, -1); }
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			RaycastHit2D[] hits = RaycastAll(origin, direction, distance, layerMask);
 			return hits.Length > 0 ? hits[0] : new RaycastHit2D();
 		}
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, float.PositiveInfinity, -1); }
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, -1); }
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
 
 		/// <summary>The colliders along the ray, nearest first; one the ray starts inside is hit at distance 0.</summary>
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
