@@ -214,6 +214,9 @@ public class ThemesPanel : MonoBehaviour
 		// the current theme is finished.
 		if (screenManager.CurrentTheme != null && screenManager.CurrentTheme.finished && screenManager.CurrentTheme.finalStatus)
 			finishCount = activePanel.id;
+		// With every theme finished, the count runs past the last page.
+		if (finishCount > dataMain.DataThemes.Count - 1)
+			finishCount = dataMain.DataThemes.Count - 1;
 	
 		float posx = dataMain.gameSettings.themePanelPosition;
 		Vector3 contentPos = contentPanel.transform.position;

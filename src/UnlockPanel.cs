@@ -149,7 +149,7 @@ public class UnlockPanel : MonoBehaviour {
     {
         // resetPanel runs 0.5 s later, after AddScreen has already been called.
         InvokeRepeating("resetPanel", 0.5f, 0f);
-        screenManager.AddScreen("RepeatGameEnd", null, false);
+        screenManager.AddScreen("RepeatGameEnd", screenManager.CurrentLevel, false);
     }
 
 }
