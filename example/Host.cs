@@ -85,13 +85,10 @@ public static class Host
 		Engine.Step(FrameTime);
 	}
 
-	static Vector2[] last = new Vector2[0];
 	static void Touches(TouchPhase phase, Vector2[] at)
 	{
 		Touch[] touches = new Touch[at.Length];
-		for (int f = 0; f < at.Length; f++)
-			touches[f] = new Touch { fingerId = f, position = at[f], phase = phase, deltaPosition = f < last.Length ? at[f] - last[f] : Vector2.zero };
-		last = at;
+		for (int f = 0; f < at.Length; f++) touches[f] = new Touch { fingerId = f, position = at[f], phase = phase };
 		Input.touches = touches;
 		Engine.Step(FrameTime);
 	}

@@ -33,7 +33,7 @@ public static class Prefabs
 			Add<TrailRenderer>(go);
 			Add<BoxCollider2D>(go).isTrigger = true;
 			((BoxCollider2D)go.GetComponent(typeof(BoxCollider2D))).size = new Vector2(0.2f, 0.2f);
-			Add<Rigidbody2D>(go).isKinematic = true;
+			Add<Rigidbody2D>(go);
 		}));
 	}
 

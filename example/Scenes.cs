@@ -89,7 +89,6 @@ public static partial class Scenes
 		GameObject go = Obj(name, parent);
 		AudioLoop loop = Add<AudioLoop>(go);
 		loop.sound = Add<AudioSource>(go);
-		loop.sound.loop = true;
 		return loop;
 	}
 

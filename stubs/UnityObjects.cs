@@ -34,7 +34,6 @@ namespace UnityEngine
 		public override string ToString() { return name; }
 
 		public static void Destroy(Object o) { if (o) Engine.destroyQueue.Add(o); }
-		public static void Destroy(Object o, float delay) { Destroy(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
@@ -58,7 +57,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -140,7 +138,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(string typeName) { return go.GetComponent(typeName); }
@@ -166,7 +163,6 @@ namespace UnityEngine
 				if (value && mb != null && mb.awoken && go.activeInHierarchy) Engine.Call(mb, "OnEnable", null, false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && go.activeInHierarchy; } }
 		/// <summary>The frame work of a built-in component (Animator, ...), run by the engine.</summary>
 		internal virtual void Tick() { }
 	}
@@ -183,21 +179,16 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
-		public bool useGUILayout = true;
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == (object)this); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.target == (object)this && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return Engine.StartCoroutine(this, (IEnumerator)Engine.Invoke(this, methodName, null)); }
-		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == (object)this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

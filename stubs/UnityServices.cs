@@ -40,7 +40,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -100,7 +99,6 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
 		public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0));
 	}
 
@@ -127,7 +125,7 @@ namespace UnityEngine
 					string file = Path.Combine(folder, path + ext);
 					if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file));
 				}
-			if (type == typeof(Sprite)) return new Sprite { name = path, texture = new Texture2D(1, 1) };
+			if (type == typeof(Sprite)) return new Sprite { name = path };
 			if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = path };
 			return null;
 		}
@@ -139,7 +137,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 	}
 
 	public class WaitForSeconds
@@ -229,13 +226,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { }
-
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1;
-		public AudioClip clip;
-		public bool loop;
 		bool playing;
 		public bool isPlaying { get { return playing && enabled && gameObject.activeInHierarchy; } }
 		public void Play() { if (enabled && gameObject.activeInHierarchy) playing = true; }
@@ -274,7 +267,6 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = Vector3.one;
-		public Vector3 center;
 	}
 
 	public class Collider2D : Behaviour
@@ -293,7 +285,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
+		public Vector2 size = new Vector2(1, 1);
 		internal override Rect2 Box()
 		{
 			Vector3 s = transform.lossyScale;
@@ -305,7 +297,6 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		public bool isKinematic;
 	}
 
 	public struct Ray2D
