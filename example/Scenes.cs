@@ -46,7 +46,7 @@ public static partial class Scenes
 		GameObject screens = Obj("ScreenManager");
 		ScreenManager manager = Add<ScreenManager>(screens);
 		manager.blend = Obj("ScreenBlend");
-		Sprite(manager.blend, Utils_Width(), WorldHeight);
+		Sprite(manager.blend, WorldWidth(), WorldHeight);
 		manager.blend.transform.localScale = new Vector3(0, 0, 1);
 		manager.icon = Obj("icon", null, 0, 0, false);
 		Sprite(manager.icon);
@@ -69,7 +69,7 @@ public static partial class Scenes
 		manager.scope = main;
 	}
 
-	static float Utils_Width() { return WorldHeight * Screen.width / Screen.height; }
+	static float WorldWidth() { return WorldHeight * Screen.width / Screen.height; }
 
 	static LoopTracker Loops()
 	{
@@ -98,7 +98,7 @@ public static partial class Scenes
 		StartScreen screen = Add<StartScreen>(go);
 		screen.screenManager = manager;
 		GameObject bg = Obj("bg", go);
-		Sprite(bg, Utils_Width(), WorldHeight);
+		Sprite(bg, WorldWidth(), WorldHeight);
 		Wiring.Wire(bg, screen, "onClick");
 		GameObject settings = Obj("btnSettings", Obj("UIElements", go), 0, 6.5f);
 		Sprite(settings);
@@ -167,7 +167,7 @@ public static partial class Scenes
 		GameEndScreen screen = Add<GameEndScreen>(go);
 		screen.screenManager = manager;
 		Obj("BoxHolder", go);
-		Sprite(Obj("bg", go), Utils_Width(), WorldHeight);
+		Sprite(Obj("bg", go), WorldWidth(), WorldHeight);
 		screen.waterReflection = Prefabs.WaterReflection(go, "WaterReflection");
 		screen.convoy = Add<Convoy>(Obj("Convoy", go, 0, -3));
 		screen.convoy.waterReflection = screen.waterReflection;
@@ -191,7 +191,7 @@ public static partial class Scenes
 		GameObject go = Obj("UnlockPanel");
 		UnlockPanel panel = Add<UnlockPanel>(go);
 		panel.screenManager = manager;
-		panel.bg = Sprite(Obj("bg", go), Utils_Width(), WorldHeight);
+		panel.bg = Sprite(Obj("bg", go), WorldWidth(), WorldHeight);
 		panel.waterReflection = Prefabs.WaterReflection(go, "WaterReflection");
 		panel.boatHolder = Obj("BoatHolder", go, 0, -3);
 		panel.lockClose = Obj("LockClose", go, 0, 1);
