@@ -20,8 +20,9 @@ public static class WebServer
 		listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		// Read by .NET's HttpClient on its first request, so this must come before any WWW is made.
-		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-		Environment.SetEnvironmentVariable("NO_PROXY", null);
+		string proxy = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+		foreach (string name in new[] { "HTTP_PROXY", "http_proxy" }) Environment.SetEnvironmentVariable(name, proxy);
+		foreach (string name in new[] { "NO_PROXY", "no_proxy" }) Environment.SetEnvironmentVariable(name, null);
 		Task.Run(Serve);
 	}
 
