@@ -145,7 +145,7 @@ public static class Host
 
 	static bool OnScreen(Vector3 p)
 	{
-		return Math.Abs(p.y) < Scenes.WorldHeight / 2 && Math.Abs(p.x) < Scenes.WorldHeight / 2 * Screen.width / Screen.height;
+		return Math.Abs(p.y) < Scenes.WorldHeight / 2 && Math.Abs(p.x) < Scenes.WorldWidth() / 2;
 	}
 
 	public static string Describe()

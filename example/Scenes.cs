@@ -69,7 +69,7 @@ public static partial class Scenes
 		manager.scope = main;
 	}
 
-	static float WorldWidth() { return WorldHeight * Screen.width / Screen.height; }
+	public static float WorldWidth() { return WorldHeight * Screen.width / Screen.height; }
 
 	static LoopTracker Loops()
 	{

@@ -7,8 +7,6 @@ using Xunit;
 
 public class MenuTests
 {
-	static string Saved(string folder) { return File.ReadAllText(Path.Combine(folder, "levelData.xml")); }
-
 	[Fact]
 	public void SettingsToggleMusicAndSoundAndSaveThemAtOnce()
 	{
@@ -18,13 +16,13 @@ public class MenuTests
 		Assert.Equal(new List<string> { "Settings" }, Host.Screens());
 		SettingsScreen settings = Play.Manager.settingsScreen;
 		Play.Tap("SettingsScreen/btnMusic");
-		Assert.Contains("enableMusic=\"false\"", Saved(folder));
+		Assert.Contains("enableMusic=\"false\"", Play.SavedText(folder));
 		Assert.False(settings.checkMusic.gameObject.activeSelf);
 		Assert.False(Play.Manager.loopTracker.startLoop.sound.isPlaying);
 		Play.Tap("SettingsScreen/btnSFX");
-		Assert.Contains("enableSFX=\"false\"", Saved(folder));
+		Assert.Contains("enableSFX=\"false\"", Play.SavedText(folder));
 		Play.Tap("SettingsScreen/btnSFX");
-		Assert.Contains("enableSFX=\"true\"", Saved(folder));
+		Assert.Contains("enableSFX=\"true\"", Play.SavedText(folder));
 		Assert.True(settings.checkSFX.gameObject.activeSelf);
 		Play.Tap("SettingsScreen/btnBack");
 		Host.Wait(1);
@@ -55,19 +53,19 @@ public class MenuTests
 		Assert.Contains("LockPanel", Host.Screens());
 		SwipeAsAsked(false);
 		Assert.DoesNotContain("LockPanel", Host.Screens());
-		Assert.Contains("<level status=\"1\"", Saved(folder));
+		Assert.Contains("<level status=\"1\"", Play.SavedText(folder));
 
 		Play.Tap("SettingsScreen/btnReset");
 		Host.Wait(1);
 		Host.Swipe(800, 700, 800, 1100, 1);
 		Host.Swipe(800, 700, 1200, 700, 1);
-		Assert.Contains("<level status=\"1\"", Saved(folder));
+		Assert.Contains("<level status=\"1\"", Play.SavedText(folder));
 
 		Play.Tap("SettingsScreen/btnReset");
 		Host.Wait(1);
 		SwipeAsAsked(true);
 		Host.Wait(1);
-		Assert.DoesNotContain("<level status=\"1\"", Saved(folder));
+		Assert.DoesNotContain("<level status=\"1\"", Play.SavedText(folder));
 		Assert.Equal(0, Play.Manager.dataMain.DataThemes[0].Harbours[0].Level[0].status);
 		Assert.True(Play.Manager.settingsScreen.check.activeSelf);
 		Assert.Equal(0, Play.Manager.themesPanel.contentPanel.position.x);

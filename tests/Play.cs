@@ -25,6 +25,9 @@ public static class Play
 		return folder;
 	}
 
+	/// <summary>The save file as text.</summary>
+	public static string SavedText(string folder) { return File.ReadAllText(Path.Combine(folder, "levelData.xml")); }
+
 	public static ScreenManager Manager { get { return GameObject.Find("ScreenManager").GetComponent<ScreenManager>(); } }
 
 	/// <summary>Opens a level as a level button does with the tutorial seen, and waits for the boat.</summary>

@@ -152,6 +152,6 @@ public class PlayRuleTests
 		Host.Wait(1);
 		Assert.Equal(new List<string> { "ThemeSelection" }, Host.Screens());
 		Assert.Empty(Play.Manager.gameScreen.boxHolder.GetComponentsInChildren<BoxBase>());
-		Assert.Contains("<level status=\"1\" newBox=\"B2\">", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "levelData.xml")));
+		Assert.Contains("<level status=\"1\" newBox=\"B2\">", Play.SavedText(folder));
 	}
 }

@@ -12,8 +12,6 @@ public class ProgressTests
 		Host.Wait(8);
 	}
 
-	static string Saved(string folder) { return File.ReadAllText(Path.Combine(folder, "levelData.xml")); }
-
 	[Fact]
 	public void TheEndScreenShowsTheResultsAndItsButtonsGoOn()
 	{
@@ -88,7 +86,7 @@ public class ProgressTests
 		DataMain data = Play.Manager.dataMain;
 		End(0, 0, 0);
 		Assert.Equal(1, data.DataThemes[0].Harbours[0].Level[0].status);
-		Assert.Contains("<level status=\"1\" anim=\"birds\">", Saved(folder));
+		Assert.Contains("<level status=\"1\" anim=\"birds\">", Play.SavedText(folder));
 		Themee page = Play.Manager.themesPanel.contentPanel.GetChild(0).GetComponent<Themee>();
 		Assert.True(page.buttons[0].unlockBtn.activeSelf);
 		Assert.True(page.buttons[1].activeBtn.activeSelf);
@@ -105,7 +103,7 @@ public class ProgressTests
 		Assert.Equal(1, data.DataThemes[0].Harbours[2].status);
 		Assert.True(data.DataThemes[0].finished);
 		Assert.Equal(1, data.DataThemes[1].status);
-		Assert.Contains("<theme status=\"1\" finished=\"false\"", Saved(folder));
+		Assert.Contains("<theme status=\"1\" finished=\"false\"", Play.SavedText(folder));
 		Themee next = Play.Manager.themesPanel.contentPanel.GetChild(1).GetComponent<Themee>();
 		Assert.False(next.lockSprite.activeSelf);
 
@@ -134,7 +132,7 @@ public class ProgressTests
 		Assert.True(m.unlockPanel.highlights.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("wiggle flag"));
 		Assert.True(m.unlockPanel.btnCheck.activeSelf);
 		Assert.Equal(1, m.dataMain.DataThemes[1].status);
-		Assert.DoesNotContain("<theme status=\"0\"", Saved(folder));
+		Assert.DoesNotContain("<theme status=\"0\"", Play.SavedText(folder));
 		Play.Tap("UnlockPanel/btnCheck");
 		Host.Wait(1);
 		Assert.Equal(new List<string> { "GameEnd" }, Host.Screens());
