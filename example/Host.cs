@@ -60,7 +60,7 @@ public static class Host
 	{
 		GameObject go = Find(path);
 		if (!go) return false;
-		Vector2 at = Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+		Vector2 at = Pixel(go.transform.position);
 		Touches(TouchPhase.Began, new[] { at });
 		foreach (Wiring w in go.GetComponents(typeof(Wiring))) w.Fire(true);
 		Touches(TouchPhase.Ended, new[] { at });
@@ -93,7 +93,7 @@ public static class Host
 		Engine.Step(FrameTime);
 	}
 
-	/// <summary>An active object whose path ends with the given one; "(Clone)" in names is passed over.</summary>
+	/// <summary>An active object on the screen whose path ends with the given one; "(Clone)" in names is passed over.</summary>
 	public static GameObject Find(string path)
 	{
 		string[] parts = path.Trim('/').Split('/');
@@ -105,7 +105,7 @@ public static class Host
 			bool match = true;
 			for (int i = parts.Length - 1; i >= 0 && match; i--, at = at.parent)
 				match = at != null && Plain(at.name) == parts[i];
-			if (match) return t.gameObject;
+			if (match && OnScreen(t.position)) return t.gameObject;
 		}
 		return null;
 	}
@@ -143,9 +143,19 @@ public static class Host
 		return shown;
 	}
 
+	static Vector2 Pixel(Vector3 p) { return Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(p) : Vector2.zero; }
+
 	static bool OnScreen(Vector3 p)
 	{
 		return Math.Abs(p.y) < Scenes.WorldHeight / 2 && Math.Abs(p.x) < Scenes.WorldWidth() / 2;
+	}
+
+	/// <summary>The shortest end of the object's path that a tap reaches it by.</summary>
+	static string TapPath(Transform t)
+	{
+		string path = Plain(t.name);
+		for (Transform at = t.parent; at != null && Find(path) != t.gameObject; at = at.parent) path = Plain(at.name) + "/" + path;
+		return path;
 	}
 
 	public static string Describe()
@@ -155,7 +165,13 @@ public static class Host
 		foreach (MonoBehaviour screen in Shown())
 			foreach (Text text in screen.GetComponentsInChildren<Text>())
 				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text) && OnScreen(text.transform.position))
-					s.AppendFormat("  {0}: {1}\n", Plain(text.transform.parent != null ? text.transform.parent.name + "/" + text.name : text.name), text.text);
+					s.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1} at ({2:F0}, {3:F0})\n", Plain(text.transform.parent != null ? text.transform.parent.name + "/" + text.name : text.name),
+						text.text, Pixel(text.transform.position).x, Pixel(text.transform.position).y);
+		List<string> taps = new List<string>();
+		foreach (GameObject root in Engine.Roots())
+			foreach (Wiring w in root.GetComponentsInChildren<Wiring>())
+				if (w.gameObject.activeInHierarchy && OnScreen(w.transform.position) && !taps.Contains(TapPath(w.transform))) taps.Add(TapPath(w.transform));
+		if (taps.Count > 0) s.Append("  tap: " + string.Join(", ", taps));
 		return s.ToString().TrimEnd('\n');
 	}
 }

@@ -1,4 +1,5 @@
 // The host's stand-in for a Unity scene's button and event-trigger wiring: a tap on this object calls these methods.
+// Each "btn..." button also plays the click through ButtonClick.
 using System.Reflection;
 using UnityEngine;
 
@@ -16,6 +17,7 @@ public class Wiring : MonoBehaviour
 		w.target = target;
 		w.up = up;
 		w.down = down;
+		if (on.name.StartsWith("btn") && !on.GetComponent<ButtonClick>()) Wire(on, on.AddComponent<ButtonClick>(), "onClick");
 	}
 
 	public void Fire(bool pressed)

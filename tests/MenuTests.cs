@@ -212,11 +212,11 @@ public class MenuTests
 
 		AudioSource click = GameObject.Find("SoundEffects/buttonClick").GetComponent<AudioSource>();
 		click.Stop();
-		SoundEffects.playSound("buttonClick");
+		Play.Tap("GameScreen/btnReset");
 		Assert.True(click.isPlaying);
 		click.Stop();
 		Play.Manager.toggleSFX();
-		SoundEffects.playSound("buttonClick");
+		Play.Tap("GameScreen/btnReset");
 		Assert.False(click.isPlaying);
 	}
 }
