@@ -97,27 +97,19 @@ public static class Host
 	public static GameObject Find(string path)
 	{
 		string[] parts = path.Trim('/').Split('/');
-		List<Transform> all = new List<Transform>();
-		foreach (GameObject root in Engine.Roots()) Collect(root.transform, all);
-		foreach (Transform t in all)
-		{
-			Transform at = t;
-			bool match = true;
-			for (int i = parts.Length - 1; i >= 0 && match; i--, at = at.parent)
-				match = at != null && Plain(at.name) == parts[i];
-			if (match && OnScreen(t.position)) return t.gameObject;
-		}
+		foreach (GameObject root in Engine.Roots())
+			foreach (Transform t in root.GetComponentsInChildren<Transform>())
+			{
+				Transform at = t;
+				bool match = t.gameObject.activeInHierarchy;
+				for (int i = parts.Length - 1; i >= 0 && match; i--, at = at.parent)
+					match = at != null && Plain(at.name) == parts[i];
+				if (match && OnScreen(t.position)) return t.gameObject;
+			}
 		return null;
 	}
 
 	static string Plain(string name) { return name.Replace("(Clone)", ""); }
-
-	static void Collect(Transform t, List<Transform> all)
-	{
-		if (!t.gameObject.activeSelf) return;
-		all.Add(t);
-		foreach (Transform child in t) Collect(child, all);
-	}
 
 	/// <summary>The screen names the game uses for the screen components that are shown now.</summary>
 	static readonly Dictionary<Type, string> screenNames = new Dictionary<Type, string> {
@@ -164,13 +156,20 @@ public static class Host
 		s.AppendFormat(CultureInfo.InvariantCulture, "[{0:F2}s] screens: {1}\n", Time.time, string.Join(", ", Screens()));
 		foreach (MonoBehaviour screen in Shown())
 			foreach (Text text in screen.GetComponentsInChildren<Text>())
-				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text) && OnScreen(text.transform.position))
-					s.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1} at ({2:F0}, {3:F0})\n", Plain(text.transform.parent != null ? text.transform.parent.name + "/" + text.name : text.name),
-						text.text, Pixel(text.transform.position).x, Pixel(text.transform.position).y);
+			{
+				if (!text.gameObject.activeInHierarchy || string.IsNullOrEmpty(text.text) || !OnScreen(text.transform.position)) continue;
+				Vector2 at = Pixel(text.transform.position);
+				s.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1} at ({2:F0}, {3:F0})\n", Plain(text.transform.parent != null ? text.transform.parent.name + "/" + text.name : text.name),
+					text.text, at.x, at.y);
+			}
 		List<string> taps = new List<string>();
 		foreach (GameObject root in Engine.Roots())
 			foreach (Wiring w in root.GetComponentsInChildren<Wiring>())
-				if (w.gameObject.activeInHierarchy && OnScreen(w.transform.position) && !taps.Contains(TapPath(w.transform))) taps.Add(TapPath(w.transform));
+			{
+				if (!w.gameObject.activeInHierarchy || !OnScreen(w.transform.position)) continue;
+				string path = TapPath(w.transform);
+				if (!taps.Contains(path)) taps.Add(path);
+			}
 		if (taps.Count > 0) s.Append("  tap: " + string.Join(", ", taps));
 		return s.ToString().TrimEnd('\n');
 	}
