@@ -160,8 +160,8 @@ public class BoxBase : MonoBehaviour
 		transform.position = defaultPosition;
 		this.gameObject.SetActive (true);
 		anim.Play ("BoxIntro");
-		// A repeat rate of 0 makes InvokeRepeating run addDust once after 0.15 s.
-		InvokeRepeating ("addDust", 0.15f, 0);
+		// Runs addDust once after 0.15 s.
+		Invoke ("addDust", 0.15f);
 		if(animParentBox)
 			animParentBox.startAnimation ();
 		SoundEffects.playSound ("insertBox");
@@ -169,7 +169,7 @@ public class BoxBase : MonoBehaviour
 
 	public virtual void startFadeOut(float delay)
 	{
-		InvokeRepeating ("fadeOut", delay, 0);
+		Invoke ("fadeOut", delay);
 	}
 
 	public virtual void fadeOut()
@@ -1103,7 +1103,7 @@ public class BoxBase : MonoBehaviour
 		float posX = pos.x - offset.x;
 		float posY = pos.y - offset.y;
 
-		if (posY + bottomBorder < grid.bottomBorder)
+		if (posY + (bottomBorder + 0.5f) < grid.bottomBorder)
 			posY = grid.bottomBorder - (bottomBorder + 0.5f);
 
 		if (posX + (leftBorder + 0.5f) < grid.leftBorder)

@@ -48,9 +48,9 @@ public class BoxShapDetection
 			if ( boxCount == 5 * i )
 			{
 				if ( Mathf.Round ( w ) == i  && Mathf.Round ( h ) == 5 )
-					shape = "horizontal";
-				if ( Mathf.Round ( w ) == 5  && Mathf.Round ( h ) == i )
 					shape = "vertical";
+				if ( Mathf.Round ( w ) == 5  && Mathf.Round ( h ) == i )
+					shape = "horizontal";
 			}
 			i++;
 		}

@@ -63,8 +63,8 @@ public class Convoy : UnityEngine.MonoBehaviour
 
 	public virtual void startDeleteConvoy()
 	{
-		// Zero repeat rate turns this into a one-off call after one second.
-		this.InvokeRepeating("deleteConvoy", ((float)1), ((float)0));
+		// A one-off call after one second.
+		this.Invoke("deleteConvoy", ((float)1));
 	}
 
 	public virtual void resetContainter()

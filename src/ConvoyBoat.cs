@@ -59,10 +59,10 @@ public class ConvoyBoat : MonoBehaviour
 		
 		boatClass = boat.GetComponent<SeeSawingBoat>();
 		
-		// Hidden until moveIn runs; the renderer bounds are still read below while inactive.
+		// The renderer bounds are read while still active; the boat is hidden until moveIn runs.
+		size = boatClass.imageRenderer.bounds.size;
 		gameObject.SetActive( false );
 		
-		size = boatClass.imageRenderer.bounds.size;
 		// The value passed to the callback is derived from the target x and the boat width; for
 		// xPos 10 and width 2 it is 10 - 5.34 - 2 + 4 = 6.66.
 		float ef = ( ( xPos - 5.34f ) - size.x ) + 4;
@@ -75,7 +75,7 @@ public class ConvoyBoat : MonoBehaviour
 		callback.Call( new object[]{ef} );
 		// Staggered start: id 0 waits 0.4 s and id 11 waits 2.4 s.
 		float g = 0.4f + ( id / 5.5f );
-		InvokeRepeating( "moveIn", g, 0 );
+		Invoke( "moveIn", g );
 	}
 	
 	public virtual void moveIn(  )

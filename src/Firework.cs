@@ -14,7 +14,7 @@ public class Firework : MonoBehaviour
 	public virtual void init( float delay, int i )
 	{
 		gameObject.SetActive( false );
-		InvokeRepeating( "explode", delay, 0 );
+		Invoke( "explode", delay );
 		id = i;
 	}
 	

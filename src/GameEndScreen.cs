@@ -236,8 +236,8 @@ public class GameEndScreen : MonoBehaviour
 			highLightAnim.SetActive(true);
 			btnCheck.SetActive(false);
 		}
-		// With a zero repeat rate this runs once after 0.7 seconds.
-		InvokeRepeating("fadeOutBlend", 0.7f, 0f);
+		// Runs once after 0.7 seconds.
+		Invoke("fadeOutBlend", 0.7f);
 	}
 
 	private void fadeOutBlend()
@@ -369,7 +369,7 @@ public class GameEndScreen : MonoBehaviour
 	{
 		// Chain: playMedalEntry after 0.5 s, startPlayEntry 0.2 s later, insertMedal 1.2 s after
 		// that, then the boats swap 0.6 s later.
-		InvokeRepeating("playMedalEntry", 0.5f, 0f);
+		Invoke("playMedalEntry", 0.5f);
 	}
 
 	public virtual void playMedalEntry()
@@ -391,14 +391,14 @@ public class GameEndScreen : MonoBehaviour
 			entryAnimName = "entry_silver";
 			medalName = "get_gold";
 		}
-		InvokeRepeating("startPlayEntry", 0.2f, 0f);
+		Invoke("startPlayEntry", 0.2f);
 	}
 
 	public virtual void startPlayEntry()
 	{
 		medalPlayAnimation(entryAnimName);
 		SoundEffects.playSound("blendSwoosh");
-		InvokeRepeating("insertMedal", 1.2f, 0f);
+		Invoke("insertMedal", 1.2f);
 	}
 
 	public virtual void medalPlayAnimation(object animName)
@@ -440,7 +440,7 @@ public class GameEndScreen : MonoBehaviour
 	{
 		screenManager.AddScreen("Game", dat, true);
 		// The panel is reset half a second later so the game screen is already loaded.
-		InvokeRepeating("resetPanel", 0.5f, 0f);
+		Invoke("resetPanel", 0.5f);
 	}
 
 	public virtual void onNextLevel()
@@ -467,7 +467,7 @@ public class GameEndScreen : MonoBehaviour
 		{
 			screenManager.setRandomLevel(currentTheme);
 		}
-		InvokeRepeating("resetPanel", 0.5f, 0f);
+		Invoke("resetPanel", 0.5f);
 	}
 
 	public virtual void onLevelSelection()
@@ -477,7 +477,7 @@ public class GameEndScreen : MonoBehaviour
 		if (!setNewBox)
 		{
 			screenManager.AddScreen("ThemeSelection", null, false);
-			InvokeRepeating("resetPanel", 0.5f, 0f);
+			Invoke("resetPanel", 0.5f);
 		}
 		else
 		{

@@ -37,7 +37,7 @@ public class GameScreen : MonoBehaviour {
 	private float startTime;
 
 	private bool startBoatDelay;
-	private int boatStartTime;
+	private float boatStartTime;
 
 	private int boxCount;
 
@@ -329,6 +329,7 @@ public class GameScreen : MonoBehaviour {
 			isFinished = false;
 			isInit = false;
 			boxDelay = 0;
+			boxCount = 0;
 			// Boxes are rebuilt from the current game data; resetGame = true makes fadeInBoat skip
 			// the boat's move-in because the boat is already docked.
 			preloadBoxes(true);
@@ -388,8 +389,8 @@ public class GameScreen : MonoBehaviour {
 	}
 
 	public virtual void onAssetsComplete() {
-		// A repeat rate of 0 with InvokeRepeating amounts to a one-shot call after 0.2 s.
-		InvokeRepeating("startBuildGame", 0.2f, 0);
+		// A one-shot call after 0.2 s.
+		Invoke("startBuildGame", 0.2f);
 	}
 
 	public virtual void startBuildGame() {
@@ -420,10 +421,10 @@ public class GameScreen : MonoBehaviour {
 			// Only the first game of a level plays the scene animation and delays the opening by
 			// one second; later games open right away.
 			if(isFirstGame)
-				InvokeRepeating("addSceneAnimation", 1, 0);
+				Invoke("addSceneAnimation", 1);
 			if(isFirstGame ) {
 				currentBoat.setToDefaultPosition();
-				InvokeRepeating("openScene", 1, 0);
+				Invoke("openScene", 1);
 			}
 			else
 				openScene();
@@ -459,7 +460,7 @@ public class GameScreen : MonoBehaviour {
 		prepareScene();
 		screenManager.fadeOut();
 		if(isFirstGame)
-			InvokeRepeating("addTask",0.5f,0);
+			Invoke("addTask",0.5f);
 		else
 			addTask();
 	}
@@ -482,9 +483,7 @@ public class GameScreen : MonoBehaviour {
 		// timer starts before the boat arrives.
 		if(boxCount >= boxes.Count) {
 			startBoatDelay = true;
-			// Time.time is truncated to whole seconds, so the real wait before the boat is
-			// somewhere between zero and 0.5 s.
-			boatStartTime = (int) Time.time;
+			boatStartTime = Time.time;
 		}
 	}
 

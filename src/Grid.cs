@@ -652,17 +652,17 @@ public class Grid : MonoBehaviour {
 
 		// Ties on boxDistance are broken by touchDistance.
 		if(detect.Count >= 2){
-			smallest = 100;
+			float smallestTouch = 100;
 			for(i = 0; i < detect.Count; i++){
 				BoxBase boxBase = detect[i];
-				if(tempBox.boxBase != boxBase && boxBase.touchDistance <= smallest){
-					smallest = boxBase.touchDistance;
+				if(tempBox.boxBase != boxBase && boxBase.touchDistance <= smallestTouch){
+					smallestTouch = boxBase.touchDistance;
 					temp = boxBase;
 				}
 			}
 		}
 
-		// A shape is only connectable when its winning distance is under 2.
+		// A shape is only connectable when its boxDistance is under 2.
 		if(temp && smallest < 2)
 			connectableBoxBase = temp;
 	}

@@ -580,7 +580,7 @@ public class Grid_01 : MonoBehaviour
 	/// <summary>
 	/// Picks the other piece with the smallest boxDistance below 100. A tie goes to the later piece
 	/// in the list, or is broken by the smallest touchDistance when two or more pieces share that
-	/// distance. The target is accepted only if the winning distance is under 2.
+	/// distance. The target is accepted only if its boxDistance is under 2.
 	/// </summary>
 	public virtual void detectNearestBoxBase(Box tempBox)
 	{
@@ -607,13 +607,13 @@ public class Grid_01 : MonoBehaviour
 		}
 		if (list.Count >= 2)
 		{
-			num = 100f;
+			float touchNum = 100f;
 			for (int k = 0; k < list.Count; k++)
 			{
 				BoxBase boxBase4 = list[k];
-				if (tempBox.boxBase != boxBase4 && !(boxBase4.touchDistance > num))
+				if (tempBox.boxBase != boxBase4 && !(boxBase4.touchDistance > touchNum))
 				{
-					num = boxBase4.touchDistance;
+					touchNum = boxBase4.touchDistance;
 					boxBase = boxBase4;
 				}
 			}

@@ -27,7 +27,7 @@ public class Grid_New : MonoBehaviour
 	public  BoxBase originBoxBase;
 
 	private List<GridItem> previewItems;
-	private List<GridItem> lastSelection;
+	private List<GridItem> lastSelection = new List<GridItem>();
 
 	private float gridSize;
 	private int hGridNum;
@@ -474,8 +474,9 @@ public class Grid_New : MonoBehaviour
 
 		// Arrival requires at least one previewed cell and that all previewed cells are sky.
 		bool isArrival = true;
-		if (this.previewItems != null && this.previewItems.Count <= 0)
+		if (this.previewItems == null || this.previewItems.Count <= 0)
 			isArrival = false;
+		if (this.previewItems != null)
 		for (int i = 0; i < this.previewItems.Count; i++) 
 		{
 			GridItem item = this.previewItems[i];

@@ -19,7 +19,7 @@ public class Grid_origin: MonoBehaviour {
 	public BoxBase newBoxBase;
 	public BoxBase originBoxBase;
 	private System.Collections.Generic.List< GridItem> previewItems;
-	private System.Collections.Generic.List< GridItem> lastSelection;
+	private System.Collections.Generic.List< GridItem> lastSelection = new System.Collections.Generic.List<GridItem>();
 
 	private float gridSize = 0;
 	private int colNum = 12;
@@ -378,9 +378,10 @@ public class Grid_origin: MonoBehaviour {
 		}
 		// The join search runs only when every previewed cell is a sky cell.
 		var isVisible = true;
-		if(previewItems != null && previewItems.Count <= 0)
+		if(previewItems == null || previewItems.Count <= 0)
 			isVisible = false;
 
+		if(previewItems != null)
 		for (var k = 0;k < previewItems.Count; k++) {
 			item = previewItems[k];
 			if (!item.isSky)

@@ -55,8 +55,8 @@ public class HighlightAnim : MonoBehaviour
 		cornerPos = bottomRight.transform.localPosition;
 		cornerPos.y = bottom;
 		bottomRight.transform.localPosition = cornerPos;
-		// Shows the frame after 0.2 seconds; a zero repeat rate makes InvokeRepeating fire once.
-		InvokeRepeating ( "fadeIn" , 0.2f , 0 );
+		// Shows the frame once, after 0.2 seconds.
+		Invoke ( "fadeIn" , 0.2f );
 	}
 	
 	/// <summary>

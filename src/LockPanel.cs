@@ -111,7 +111,7 @@ public class LockPanel : MonoBehaviour
 
 	virtual public void closeAppsLockPanel() {
 		if(promoPage)
-			InvokeRepeating("toggleBlend", 0.05f, 0);
+			Invoke("toggleBlend", 0.05f);
 	}
 
 	virtual public void toggleBlend() {

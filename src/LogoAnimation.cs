@@ -4,8 +4,8 @@ using UnityEngine;
 public class LogoAnimation : MonoBehaviour
 {
 	public virtual void  Start (){
-	// Runs loadScene once after 2.5 seconds; a repeat rate of 0 means it is not repeated.
-	InvokeRepeating("loadScene",2.5f, 0);
+	// Runs loadScene once after 2.5 seconds.
+	Invoke("loadScene",2.5f);
 	}
 	
 	public virtual void  loadScene (){

@@ -26,7 +26,7 @@ public class Present : MonoBehaviour {
 		gameObject.SetActive(true);
 		anim.Play("idle");
 		// Clicks are refused for 0.7 s after the idle animation starts.
-		InvokeRepeating("setInit",0.7f,0);
+		Invoke("setInit",0.7f);
 	}
 
 	public virtual void setInit() {

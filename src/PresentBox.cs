@@ -93,12 +93,12 @@ public class PresentBox : MonoBehaviour
 	/// </summary>
 	void  playAnim (  ){
 		anim.Play ( "BoxIntro" );
-		InvokeRepeating ( "setToDefault" , 2.5f , 0 );
+		Invoke ( "setToDefault" , 2.5f );
 	}
 	
 	void  setToDefault (  ){
 		anim.Play ( "BoxDefault" );
-		InvokeRepeating ( "playAnim" , 0.1f , 0 );
+		Invoke ( "playAnim" , 0.1f );
 	}
 	
 	public virtual void  deleteItem (  ){

@@ -122,9 +122,8 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		iTween.ScaleTo(this.blend, iTween.Hash(new object[]{"x", (((float)(6))), "y", (((float)(6))), "easeType", "easeOutQuad", "time", (((float)(0.4F))), "onComplete", "onFadeIn", "onCompleteTarget", ((UnityEngine.Component)this).gameObject}));
 		if(setIcon)
 		{
-			// With a zero repeat rate this acts as a single delayed call that shows the icon after
-			// the blend has started growing.
-			this.InvokeRepeating("showIcon", 0.15F, ((float)(0)));
+			// A single delayed call that shows the icon after the blend has started growing.
+			this.Invoke("showIcon", 0.15F);
 		}
 		else
 		{

@@ -124,11 +124,9 @@ public class TouchManager : MonoBehaviour
 							}
 						}
 						
-					if (touch.phase ==TouchPhase.Ended)
+					if (touch.phase ==TouchPhase.Ended || touch.phase ==TouchPhase.Canceled)
 						{
-						// The "|| touchCount >= 1" part is always true inside this loop, so any
-						// finger that ends releases the active gesture.
-						if (touch.fingerId == activeFingerID || touchCount >= 1)
+						if (touch.fingerId == activeFingerID)
 							{
 								activeFingerID = -1;
 								mouseIsDown = false;
@@ -353,6 +351,8 @@ public class TouchManager : MonoBehaviour
 					setAsUnbreakable ();
 					}else
 					{
+					sliceBorderCollection.Clear ();
+					sliceBoxCollection.Clear ();
 					setSliceBorderCollection ();
 					// Flood-fills from firstBox through neighbours, stopping at the border column
 					// or row, to get one side of the cut.

@@ -106,7 +106,7 @@ public class TouchManager_back : MonoBehaviour
         {
             Touch[] touches = Input.touches;
             // Every touch in the frame updates the same flag, so with several fingers the last
-            // Began or Ended phase in the array wins.
+            // Began, Ended or Canceled phase in the array wins.
             for (int i = 0; i < touches.Length; i++)
             {
                 if (touches[i].phase == TouchPhase.Began)
@@ -114,7 +114,7 @@ public class TouchManager_back : MonoBehaviour
                     this.mouseIsDown = true;
                 }
 
-                if (touches[i].phase == TouchPhase.Ended)
+                if (touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled)
                 {
                     this.mouseIsDown = false;
                 }
@@ -252,7 +252,7 @@ public class TouchManager_back : MonoBehaviour
 
     /// <summary>
     /// Gathers the boxes of the first hit group that lie along the start-to-end line. Only the
-    /// first group hit is considered; boxes from other groups are skipped.
+    /// first group hit is considered; boxes from other groups, or of none, are skipped.
     /// </summary>
     private void setBoxCollection()
     {
@@ -268,7 +268,7 @@ public class TouchManager_back : MonoBehaviour
             {
                 RaycastHit2D hit = hits[i];
                 Box box = hits[i].collider.transform.GetComponent<Box>();
-                if (box)
+                if (box && box.boxBase)
                 {
                     if (!this.firstBoxeBase)
                     {
@@ -363,6 +363,8 @@ public class TouchManager_back : MonoBehaviour
         }
         else
         {
+            this.sliceBorderCollection.Clear();
+            this.sliceBoxCollection.Clear();
             this.setSliceBorderCollection();
             this.sliceBoxCollection.Add(this.firstBox);
             this.setSliceBoxSelection(this.firstBox);

@@ -148,7 +148,7 @@ public class UnlockPanel : MonoBehaviour {
     public void onLevelSelection()
     {
         // resetPanel runs 0.5 s later, after AddScreen has already been called.
-        InvokeRepeating("resetPanel", 0.5f, 0f);
+        Invoke("resetPanel", 0.5f);
         screenManager.AddScreen("RepeatGameEnd", screenManager.CurrentLevel, false);
     }
 

@@ -38,9 +38,8 @@ public class XMLLoader : MonoBehaviour
 			isLoaded = false;
 			tempInternalPath = internalPath;
 			tempCallback = callback;
-			// A repeat rate of 0 makes this a single call after two seconds, which is the timeout
-			// for the download.
-			InvokeRepeating("loadInternalXML", 2, 0);
+			// A single call after two seconds, which is the timeout for the download.
+			Invoke("loadInternalXML", 2);
 			xmlData = new XmlDocument();
 			xmlData.XmlResolver = null;
 			string xmlString = null;
@@ -115,7 +114,7 @@ public class XMLLoader : MonoBehaviour
 			tempCallback = callback;
 			tempImagePath = imagePath;
 			// Single call after two seconds, used as the download timeout.
-			InvokeRepeating("loadInternalAppTaser", 2, 0);
+			Invoke("loadInternalAppTaser", 2);
 			WWW www = new WWW (externalPath);
 			yield return www;
 			if ( !String.IsNullOrEmpty(www.error )) {

@@ -184,6 +184,7 @@ namespace UnityEngine
 		{
 			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
+		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == (object)this); }
 

@@ -85,6 +85,26 @@ public class PlayRuleTests
 		Assert.True(Play.Pieces()[0].unbreakable);
 		Play.Swipe(-1.9f, 1, -1.9f, -2);
 		Assert.Equal(new List<int> { 5 }, Play.Pieces().ConvertAll(p => p.charge));
+
+		// Down past the five's left end cuts nothing; the same swipe, going on to the right of that cell's centre, cuts it off.
+		Play.Start();
+		Play.Level(0, 0, 1);
+		Touch(TouchPhase.Began, -3.6f, 1);
+		for (int i = 1; i <= 5; i++) Touch(TouchPhase.Moved, -3.6f, 1 - 0.6f * i);
+		Assert.Single(Play.Pieces());
+		for (int i = 1; i <= 5; i++) Touch(TouchPhase.Moved, -3.6f + 0.12f * i, -2);
+		Touch(TouchPhase.Ended, -3, -2);
+		Input.touches = new Touch[0];
+		Host.Wait(1);
+		List<int> cut = Play.Pieces().ConvertAll(p => p.charge);
+		cut.Sort();
+		Assert.Equal(new List<int> { 1, 4 }, cut);
+	}
+
+	static void Touch(TouchPhase phase, float x, float y)
+	{
+		Input.touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(x * 100 + 1024, y * 100 + 768) } };
+		Engine.Step(Host.FrameTime);
 	}
 
 	static List<Box> Cells(params int[] xy)
@@ -107,9 +127,9 @@ public class PlayRuleTests
 	[Fact]
 	public void ShapesOfFiveAndTenCellsAreDetected()
 	{
-		Assert.Equal("vertical", BoxShapDetection.detectShape(null, Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0)));
-		Assert.Equal("horizontal", BoxShapDetection.detectShape(null, Cells(0, 0, 0, 1, 0, 2, 0, 3, 0, 4)));
-		Assert.Equal("vertical", BoxShapDetection.detectShape(null, Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0, 0, 1, 1, 1, 2, 1, 3, 1, 4, 1)));
+		Assert.Equal("horizontal", BoxShapDetection.detectShape(null, Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0)));
+		Assert.Equal("vertical", BoxShapDetection.detectShape(null, Cells(0, 0, 0, 1, 0, 2, 0, 3, 0, 4)));
+		Assert.Equal("horizontal", BoxShapDetection.detectShape(null, Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0, 0, 1, 1, 1, 2, 1, 3, 1, 4, 1)));
 		Assert.Null(BoxShapDetection.detectShape(null, Cells(0, 0, 1, 0, 2, 0, 3, 0, 0, 1)));
 	}
 
