@@ -19,6 +19,7 @@ public class AudioLoop : MonoBehaviour {
 	public virtual void playSound () {
 		// While music is disabled nothing plays, and Update does not advance fades either.
 		if(ScreenManager.enableMusic) {
+			fadingOut = false;
 			gameObject.SetActive(true);
 			sound.enabled = true;
 			sound.volume = maxVolume;

@@ -308,9 +308,8 @@ public class GameEndScreen : MonoBehaviour
 	private void showTitle()
 	{
 		XmlNodeList childNodes = global::Main.contentData.ChildNodes[0].SelectSingleNode(Boo.Lang.Runtime.RuntimeServices.op_Addition(global::Main.lan, "/label[@id=\"resultTitle\"]")).ChildNodes;
-		// The int Range excludes its upper bound, so the last title node is never chosen; a single
-		// node gives index 0, and an empty list gives an index of -1.
-		int index = UnityEngine.Random.Range(0, childNodes.Count - 1);
+		// The int Range excludes its upper bound, so any title node may be chosen.
+		int index = UnityEngine.Random.Range(0, childNodes.Count);
 		string innerText = childNodes[index].InnerText;
 		title.text = innerText;
 		title.gameObject.SetActive(true);

@@ -136,6 +136,7 @@ public class LockPanel : MonoBehaviour
 		 callback.Call(new object[0]);
 		openLock = false;
 		twoTouches = false;
+		startPosition = new Vector2(-100000, -100000);
 	}
 
 	/// <summary>

@@ -212,7 +212,7 @@ public class PanelScroller : MonoBehaviour
                 }
             }
 
-            if (touches[i].phase == TouchPhase.Ended && this.hitBounce)
+            if ((touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled) && this.hitBounce)
             {
                 this.speed = Mathf.Abs(this.target.transform.position.x - this.lastXPos);
                 this.stopMove();
@@ -223,6 +223,7 @@ public class PanelScroller : MonoBehaviour
     private void setStartPosition()
     {
         iTween.Stop(this.target);
+        this.moveBack = false;
         this.setClickenable(true);
         this.startXPos = this.target.transform.position.x;
         this.lastXPos = this.target.transform.position.x;
@@ -389,6 +390,7 @@ public class PanelScroller : MonoBehaviour
     public virtual void stopScroller()
     {
         iTween.Stop(this.target);
+        this.moveBack = false;
         this.breaking = false;
     }
 

@@ -63,9 +63,16 @@ public class PreviewPanel : MonoBehaviour
 		xmlData.Save( Path.Combine( Application.persistentDataPath, "PreviewLevelData.xml" ) );
 		XmlSerializer eh = new XmlSerializer( typeof( DataMain ) );
 		Stream fv = new FileStream( Path.Combine( Application.persistentDataPath, "PreviewLevelData.xml" ), FileMode.Open );
-		object fw = eh.Deserialize( fv );
+		object fw;
+		try
+		{
+			fw = eh.Deserialize( fv );
+		}
+		finally
+		{
+			fv.Close();
+		}
 		DataMain fx = (DataMain)( fw );
-		fv.Close();
 		dataMain = fx;
 		render();
 	}

@@ -538,13 +538,20 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		XmlSerializer xs = new XmlSerializer(typeof(DataMain));
 		// FileMode.Open throws if the file does not exist; init relies on that to trigger a reset.
 		Stream reader = new FileStream(Path.Combine(Application.persistentDataPath, "levelData.xml"), FileMode.Open);
-		object o = (object)xs.Deserialize(reader);
+		object o;
+		try
+		{
+			o = (object)xs.Deserialize(reader);
+		}
+		finally
+		{
+			reader.Close();
+		}
 		if(!(o is DataMain))
 		{
 			o = RuntimeServices.Coerce(o, typeof(DataMain));
 		}
 		DataMain newData = (DataMain)o;
-		reader.Close();
 		return newData;
 	}
 

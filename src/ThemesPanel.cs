@@ -214,16 +214,13 @@ public class ThemesPanel : MonoBehaviour
 		// the current theme is finished.
 		if (screenManager.CurrentTheme != null && screenManager.CurrentTheme.finished && screenManager.CurrentTheme.finalStatus)
 			finishCount = activePanel.id;
-		// With every theme finished, the count runs past the last page.
-		if (finishCount > dataMain.DataThemes.Count - 1)
-			finishCount = dataMain.DataThemes.Count - 1;
 	
 		float posx = dataMain.gameSettings.themePanelPosition;
 		Vector3 contentPos = contentPanel.transform.position;
 		contentPos.x = posx;
 		contentPanel.transform.position = contentPos;
 		endPos = contentPanel.transform.position.x;
-		naviDots.setDot (finishCount);
+		naviDots.setDot (Mathf.RoundToInt(Mathf.Abs(endPos / Utils.getScreenSize ().x)));
 		togglePanelVisibility();
 	}
 	
@@ -286,7 +283,7 @@ public class ThemesPanel : MonoBehaviour
 				if (Time.frameCount % 8 == 0)
 					lastMousePos = mousePos;
 			}
-			if (touch.phase == TouchPhase.Ended)
+			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
 				stopMove();
 			}
@@ -342,7 +339,7 @@ public class ThemesPanel : MonoBehaviour
 				isMoving = true;
 				setClickenable(false);
 			}
-			else
+			else if (!isMoving)
 				setClickenable(true);
 			
 			

@@ -45,7 +45,7 @@ public class XMLLoader : MonoBehaviour
 			string xmlString = null;
 			WWW www = new WWW (externalPath);
 			yield return www;
-			if ( !String.IsNullOrEmpty(www.error )) {
+			if ( !isLoaded && !String.IsNullOrEmpty(www.error )) {
 				loadInternalData(internalPath, callback);
 			} else if (!isLoaded) {
 				// Raw ampersands are escaped before parsing so that LoadXml accepts them. Existing
@@ -117,7 +117,7 @@ public class XMLLoader : MonoBehaviour
 			Invoke("loadInternalAppTaser", 2);
 			WWW www = new WWW (externalPath);
 			yield return www;
-			if ( !String.IsNullOrEmpty(www.error )) {
+			if ( !isLoaded && !String.IsNullOrEmpty(www.error )) {
 				loadInternalAppTaserData(internalPath, callback, imagePath);
 			} else if(!isLoaded) {
 				tempInternalPath = null;
@@ -148,8 +148,8 @@ public class XMLLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The local texture is put into dataSet, but dataSet is never added to the image database. The
-	/// callback gets no arguments.
+	/// The local texture is added to the image database like a downloaded one. The callback gets no
+	/// arguments.
 	/// </summary>
 	virtual public void loadInternalAppTaserData (string internalPath, Boo.Lang.ICallable callback, string imagePath)
 	{
@@ -162,6 +162,7 @@ public class XMLLoader : MonoBehaviour
 		{
 			dataSet["path"] = imagePath;
 			dataSet["texture"] = _texture;
+			PromoPage.morAppImageDataBase.Add(dataSet);
 		}
 		tempInternalPath = null;
 		tempCallback = null;
@@ -179,8 +180,7 @@ public class XMLLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Has no error check and no fallback, so a failed request reaches LoadXml with whatever text
-	/// came back.
+	/// A failed request ends here, without a document and without the callback.
 	/// </summary>
 	virtual public IEnumerator loadExternalLevelData(string externalPath, Boo.Lang.ICallable callback)
 	{
@@ -189,6 +189,8 @@ public class XMLLoader : MonoBehaviour
 		string xmlString = null;
 		WWW www = new WWW (externalPath);
 		yield return www;
+		if ( !String.IsNullOrEmpty(www.error ))
+			yield break;
 		xmlString = www.text.ToString().Replace("&","&amp;");
 		xmlData.LoadXml (xmlString);
 		tempInternalPath = null;

@@ -98,6 +98,7 @@ public class MenuTests
 		}
 		Input.touches = new Touch[0];
 		Assert.False(Main.lockPanel.isOpen);
+		Assert.True(counter.calls <= 1);
 		return counter.calls > 0;
 	}
 
@@ -141,6 +142,9 @@ public class MenuTests
 		Assert.Equal(-width, panel.contentPanel.position.x, 3);
 		Assert.True(panel.naviDots.transform.GetChild(1).Find("active").gameObject.activeSelf);
 		Assert.False(panel.naviDots.transform.GetChild(0).Find("active").gameObject.activeSelf);
+		// A finished level's update keeps the dot on the page shown.
+		Play.Manager.updateThemeSelectionScreen();
+		Assert.True(panel.naviDots.transform.GetChild(1).Find("active").gameObject.activeSelf);
 		Host.Swipe(700, 700, 1500, 700, 1);
 		Host.Wait(1);
 		Assert.Equal(0, panel.contentPanel.position.x, 3);
@@ -209,6 +213,13 @@ public class MenuTests
 		Play.Level(0, 0, 0);
 		Assert.True(loops.currentSound == loops.gameLoop1 || loops.currentSound == loops.gameLoop2);
 		Assert.False(loops.menuLoop.gameObject.activeSelf);
+		// A loop played again while it fades out keeps playing.
+		AudioLoop loop = loops.currentSound;
+		loops.fadeOutCurrentSound();
+		Host.Wait(0.2f);
+		loop.playSound();
+		Host.Wait(2);
+		Assert.True(loop.gameObject.activeSelf);
 
 		AudioSource click = GameObject.Find("SoundEffects/buttonClick").GetComponent<AudioSource>();
 		click.Stop();

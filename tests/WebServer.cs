@@ -1,5 +1,5 @@
 // Test helper: a small HTTP server on 127.0.0.1 that the WWW stand-in reaches through HTTP_PROXY, so the game's URLs stay
-// as written. It serves a document, fails one, and answers one slowly.
+// as written. It serves a document, fails one, and answers slowly where the path says "slow".
 using System;
 using System.IO;
 using System.Net;
@@ -48,14 +48,11 @@ public static class WebServer
 			string path = new Uri(requestLine.Split(' ')[1]).AbsolutePath;
 			int status = 200;
 			byte[] body;
+			if (path.Contains("slow")) Thread.Sleep(SlowSeconds * 1000);
 			if (path.EndsWith("/appContent/levelData.xml")) body = File.ReadAllBytes(Path.Combine(Resources.folder, "appContent/levelData.xml"));
-			else if (path.EndsWith(".png")) body = new byte[] { 0x89, 0x50, 0x4E, 0x47 };
 			else if (path.Contains("missing")) { status = 404; body = Encoding.UTF8.GetBytes("not here"); }
-			else
-			{
-				if (path.Contains("slow")) Thread.Sleep(SlowSeconds * 1000);
-				body = Encoding.UTF8.GetBytes(Document);
-			}
+			else if (path.EndsWith(".png")) body = new byte[] { 0x89, 0x50, 0x4E, 0x47 };
+			else body = Encoding.UTF8.GetBytes(Document);
 			byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
 			stream.Write(head, 0, head.Length);
 			stream.Write(body, 0, body.Length);

@@ -46,6 +46,14 @@ public class WebTests
 		loader.StartCoroutine(loader.loadExternalData("http://promo.example/appPromotion/promo.xml", "appContent/colors", callback));
 		Assert.Equal(4, got.Count);
 		Assert.Equal("data", got[3].DocumentElement.Name);
+
+		// A slow request that then fails has had its fallback already: the callback runs once.
+		Play.Start();
+		got.Clear();
+		loader = Loader();
+		loader.StartCoroutine(loader.loadExternalData("http://promo.example/appPromotion/slow-missing.xml", "appContent/colors", callback));
+		Host.Wait(2 + WebServer.SlowSeconds);
+		Assert.Single(got);
 	}
 
 	class Calls : ICallable
@@ -67,10 +75,22 @@ public class WebTests
 		Assert.Single(PromoPage.morAppImageDataBase);
 		Assert.Equal("teaser.png", PromoPage.morAppImageDataBase[0]["path"]);
 
+		// A slow teaser that then fails falls back once.
+		Play.Start();
+		loader = Loader();
+		loader.StartCoroutine(loader.loadAppTeaserData("http://promo.example/appPromotion/slow-missing.png", "appContent/none", teaser, "slow.png"));
+		Host.Wait(2 + WebServer.SlowSeconds);
+		Assert.Equal(2, teaser.count);
+
 		List<XmlDocument> got = new List<XmlDocument>();
 		loader.StartCoroutine(loader.loadExternalLevelData("http://www.levels.example/appContent/levelData.xml", new CallableAction<XmlDocument>(d => got.Add(d))));
 		WaitFor(() => got.Count == 1, 1.5f);
 		Assert.Equal(2, got[0].SelectNodes("data/themeCollection/theme").Count);
+		// A failed level download gives no document.
+		loader.StartCoroutine(loader.loadExternalLevelData("http://www.levels.example/appContent/missing.xml", new CallableAction<XmlDocument>(d => got.Add(d))));
+		Host.Wait(1.5f);
+		Assert.Single(got);
+		Assert.Empty(Engine.errors);
 		loader.loadLevelData("appContent/content", new CallableAction<XmlDocument>(d => got.Add(d)));
 		Assert.Equal("content", got[1].DocumentElement.Name);
 	}
