@@ -189,7 +189,6 @@ public class ThemesPanel : MonoBehaviour
 	{
 		int count = 0;
 	
-		int finishCount = 0;
 		// Assumes contentPanel children come in the same order as DataThemes; children without a
 		// Themee do not advance the index.
 		foreach (Transform tf in contentPanel)
@@ -200,20 +199,9 @@ public class ThemesPanel : MonoBehaviour
 			
 			panel.updateView(dataMain.DataThemes[count]);
 
-			if(dataMain.DataThemes[count].finished)
-				finishCount++;
-			
 			count += 1;
 			}
 		}
-			
-		if(activePanel != null && finishCount < activePanel.id)
-			finishCount = activePanel.id;
-
-		// activePanel is not null-checked here; this relies on a panel having been set whenever
-		// the current theme is finished.
-		if (screenManager.CurrentTheme != null && screenManager.CurrentTheme.finished && screenManager.CurrentTheme.finalStatus)
-			finishCount = activePanel.id;
 	
 		float posx = dataMain.gameSettings.themePanelPosition;
 		Vector3 contentPos = contentPanel.transform.position;
