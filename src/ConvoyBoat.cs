@@ -49,9 +49,8 @@ public class ConvoyBoat : MonoBehaviour
 		Vector3 tempPos3 = charge.transform.localPosition;
 		tempPos3.y = offsetY;
 		charge.transform.localPosition = tempPos3;
-		int z = 0;
 		Vector3 tempPos4 = charge.transform.position;
-		tempPos4.z = z;
+		tempPos4.z = 0;
 		charge.transform.position = tempPos4;
 		transform.rotation = Quaternion.identity;
 		
@@ -65,17 +64,16 @@ public class ConvoyBoat : MonoBehaviour
 		
 		// The value passed to the callback is derived from the target x and the boat width; for
 		// xPos 10 and width 2 it is 10 - 5.34 - 2 + 4 = 6.66.
-		float ef = ( ( xPos - 5.34f ) - size.x ) + 4;
+		float nextXPos = ( ( xPos - 5.34f ) - size.x ) + 4;
 		// Start position is left of the target by half the screen width plus half the boat, so the
 		// boat slides in from the left.
-		float eg = xPos - ( Utils.getScreenSize().x / 2 ) - ( size.x / 2 );
 		Vector3 tempPos5 = transform.position;
-		tempPos5.x = eg;
+		tempPos5.x = xPos - ( Utils.getScreenSize().x / 2 ) - ( size.x / 2 );
 		transform.position = tempPos5;
-		callback.Call( new object[]{ef} );
+		callback.Call( new object[]{nextXPos} );
 		// Staggered start: id 0 waits 0.4 s and id 11 waits 2.4 s.
-		float g = 0.4f + ( id / 5.5f );
-		Invoke( "moveIn", g );
+		float delay = 0.4f + ( id / 5.5f );
+		Invoke( "moveIn", delay );
 	}
 	
 	public virtual void moveIn(  )
@@ -109,17 +107,15 @@ public class ConvoyBoat : MonoBehaviour
 				// keeps slowing without ever reversing.
 				speed -= Time.deltaTime * 2;
 				float slowly = Mathf.Exp( speed ) * Time.deltaTime;
-				float zi = transform.position.x + ( slowly * 4 );
 				Vector3 tempPos = transform.position;
-				tempPos.x = zi;
+				tempPos.x = transform.position.x + ( slowly * 4 );
 				transform.position = tempPos;
 			}
 			else
 			{
 				move = false;
-				float zj = xPos;
 				Vector3 tempPos2 = transform.position;
-				tempPos2.x = zj;
+				tempPos2.x = xPos;
 				transform.position = tempPos2;
 			}
 		}

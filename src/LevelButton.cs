@@ -71,8 +71,8 @@ public class LevelButton : MonoBehaviour
 	public virtual void onDown(  )
 	{
 		SoundEffects.playSound( "buttonClick" );
-		float cp = defaultScale.x - 0.2f;
-		iTween.ScaleTo( gameObject, iTween.Hash( "x", cp, "y", cp, "z", cp, "easeType", "easeOutExp", "time", 0.2f ) );
+		float pressedScale = defaultScale.x - 0.2f;
+		iTween.ScaleTo( gameObject, iTween.Hash( "x", pressedScale, "y", pressedScale, "z", pressedScale, "easeType", "easeOutExp", "time", 0.2f ) );
 		isInside = true;
 	}
 	

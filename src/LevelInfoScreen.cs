@@ -17,9 +17,8 @@ public class LevelInfoScreen : MonoBehaviour
 	
 	public virtual void Start(  )
 	{
-		float ec = -( ( Main.screenWidth ) - 0.64f );
 		Vector3 tempPos = btnBack.transform.position;
-		tempPos.x = ec;
+		tempPos.x = -( Main.screenWidth - 0.64f );
 		btnBack.transform.position = tempPos;
 		title = transform.Find( "UIElements/Title" ).GetComponent<Text>();
 	}
@@ -59,25 +58,25 @@ public class LevelInfoScreen : MonoBehaviour
 		// Steps 2 to 4 each pick a clip; step 3 has no title.
 		if ( counter <= 4 ) 
 		{
-			string cv = null;
+			string clipName = null;
 			if ( counter == 2 ) 
 			{
-				cv = "02_combine";
+				clipName = "02_combine";
 				title.text = Utils.getLocatedLabel( "tutorialHead" + counter );
 			}
 			else if ( counter == 3 ) 
 			{
-				cv = "04_load";
+				clipName = "04_load";
 				title.text = string.Empty;
 			}
 			else if ( counter == 4 ) 
 			{
-				cv = "05_combine5";
+				clipName = "05_combine5";
 				title.text = Utils.getLocatedLabel( "tutorialHead5" );
 			}
 			if ( counter >= 2 ) 
 			{
-				tutorialObject.GetComponent( "Tutorial" ).SendMessage( "playAnimation", cv );
+				tutorialObject.GetComponent( "Tutorial" ).SendMessage( "playAnimation", clipName );
 			}
 		}
 		else

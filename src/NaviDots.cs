@@ -21,11 +21,11 @@ public class NaviDots : MonoBehaviour
 	/// </summary>
 	public virtual void addDot(  )
 	{
-		GameObject gc = Instantiate<GameObject>( dotPrefab );
-		gc.transform.SetParent( transform );
-		gc.transform.position = new Vector3( xPos, transform.position.y, 0 );
-		gc.GetComponent<NaviDot>().init( id );
-		dots.Add( gc.GetComponent<NaviDot>() );
+		GameObject dot = Instantiate<GameObject>( dotPrefab );
+		dot.transform.SetParent( transform );
+		dot.transform.position = new Vector3( xPos, transform.position.y, 0 );
+		dot.GetComponent<NaviDot>().init( id );
+		dots.Add( dot.GetComponent<NaviDot>() );
 		id++;
 		xPos += 0.5f;
 	}
@@ -34,9 +34,8 @@ public class NaviDots : MonoBehaviour
 	{
 		// Subtracts the extra 0.5 step so the row is centered: with 3 dots from 0, xPos is 1.5 and
 		// the offset is -0.5.
-		float fp = -( ( xPos - 0.5f ) / 2 );
 		Vector3 tempPos = transform.position;
-		tempPos.x = fp;
+		tempPos.x = -( ( xPos - 0.5f ) / 2 );
 		transform.position = tempPos;
 	}
 	

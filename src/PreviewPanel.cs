@@ -51,29 +51,27 @@ public class PreviewPanel : MonoBehaviour
 		dataTheme = data;
 		screenManager = scrManager;
 		bgRenderer = bg.GetComponent<SpriteRenderer>();
-		Color32 cs = Utils.getColor( dataTheme.Harbours[0].colorTheme, "bgColor" );
-		bgRenderer.color = (Color)cs;
-		XMLLoader eh = GameObject.Find( "XMLLoader" ).GetComponent<XMLLoader>();
-		StartCoroutine_Auto( eh.loadExternalLevelData( "http://www.levels.example/appContent/levelData.xml", new XmlDataCallable( this ) ) );
+		bgRenderer.color = Utils.getColor( dataTheme.Harbours[0].colorTheme, "bgColor" );
+		XMLLoader loader = GameObject.Find( "XMLLoader" ).GetComponent<XMLLoader>();
+		StartCoroutine_Auto( loader.loadExternalLevelData( "http://www.levels.example/appContent/levelData.xml", new XmlDataCallable( this ) ) );
 	}
 	
 	public virtual void onXMLData( XmlDocument xmlData )
 	{
 		// The download is written to persistent storage, then deserialized back from that file.
 		xmlData.Save( Path.Combine( Application.persistentDataPath, "PreviewLevelData.xml" ) );
-		XmlSerializer eh = new XmlSerializer( typeof( DataMain ) );
-		Stream fv = new FileStream( Path.Combine( Application.persistentDataPath, "PreviewLevelData.xml" ), FileMode.Open );
-		object fw;
+		XmlSerializer serializer = new XmlSerializer( typeof( DataMain ) );
+		Stream reader = new FileStream( Path.Combine( Application.persistentDataPath, "PreviewLevelData.xml" ), FileMode.Open );
+		object data;
 		try
 		{
-			fw = eh.Deserialize( fv );
+			data = serializer.Deserialize( reader );
 		}
 		finally
 		{
-			fv.Close();
+			reader.Close();
 		}
-		DataMain fx = (DataMain)( fw );
-		dataMain = fx;
+		dataMain = (DataMain)data;
 		render();
 	}
 	

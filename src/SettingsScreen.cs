@@ -41,18 +41,16 @@ public class SettingsScreen : MonoBehaviour
 	/// </summary>
 	public virtual void Start(  )
 	{
-		SettingsScreen ec = this;
-		float ef = -( ( Main.screenWidth ) - 0.64f );
 		Vector3 tempPos = btnBack.transform.position;
-		tempPos.x = ef;
+		tempPos.x = -( Main.screenWidth - 0.64f );
 		btnBack.transform.position = tempPos;
 		title.text = Utils.getLocatedLabel( "preferences" );
 		labelSFX.text = Utils.getLocatedLabel( "sfx" );
 		labelMusic.text = Utils.getLocatedLabel( "music" );
 		labelReset.text = Utils.getLocatedLabel( "levelReset" );
 		check.SetActive( false );
-		ec.setMusicCheck();
-		ec.setSFXCheck();
+		setMusicCheck();
+		setSFXCheck();
 		hidePanel();
 	}
 	
@@ -70,9 +68,8 @@ public class SettingsScreen : MonoBehaviour
 	
 	public virtual void toggleSFX(  )
 	{
-		SettingsScreen ec = this;
 		screenManager.toggleSFX();
-		ec.setSFXCheck();
+		setSFXCheck();
 	}
 	
 	/// <summary>
@@ -93,9 +90,8 @@ public class SettingsScreen : MonoBehaviour
 	
 	public virtual void toggleMusic(  )
 	{
-		SettingsScreen ec = this;
 		screenManager.toggleMusic();
-		ec.setMusicCheck();
+		setMusicCheck();
 	}
 	
 	void setMusicCheck(  )

@@ -12,9 +12,8 @@ public class StartScreen : MonoBehaviour
 		GameObject obj = GameObject.Find( "UIElements/btnSettings" );
 		if ( obj ) 
 		{
-			float dz = Main.screenWidth - 0.64f;
 			Vector3 tempPos = obj.transform.position;
-			tempPos.x = dz;
+			tempPos.x = Main.screenWidth - 0.64f;
 			obj.transform.position = tempPos;
 		}
 		hidePanel();

@@ -31,9 +31,8 @@ public class TaskPanel : MonoBehaviour
 	public virtual void reset(  )
 	{
 		anim.Play( "default" );
-		float ej = 1.5f + ( Utils.getScreenSize().y / 2 );
 		Vector3 tempPos = transform.position;
-		tempPos.y = ej;
+		tempPos.y = 1.5f + ( Utils.getScreenSize().y / 2 );
 		transform.position = tempPos;
 		gameObject.SetActive( false );
 		speed = 0.25f;
@@ -43,9 +42,8 @@ public class TaskPanel : MonoBehaviour
 	public virtual void fadeIn( int task )
 	{
 		anim.SetTrigger( "goOut" );
-		float ed = 1.5f + ( Utils.getScreenSize().y / 2 );
 		Vector3 tempPos = transform.position;
-		tempPos.y = ed;
+		tempPos.y = 1.5f + ( Utils.getScreenSize().y / 2 );
 		transform.position = tempPos;
 		label.text = string.Empty + task;
 		gameObject.SetActive( true );
@@ -67,9 +65,8 @@ public class TaskPanel : MonoBehaviour
 		{
 			if ( transform.position.y - speed > endPos ) 
 			{
-				float bz = transform.position.y - speed;
 				Vector3 tempPos = transform.position;
-				tempPos.y = bz;
+				tempPos.y = transform.position.y - speed;
 				transform.position = tempPos;
 				if ( speed - speedLimiter > 0 ) 
 				{
@@ -78,9 +75,8 @@ public class TaskPanel : MonoBehaviour
 			}
 			else
 			{
-				float bz2 = endPos;
 				Vector3 tempPos2 = transform.position;
-				tempPos2.y = bz2;
+				tempPos2.y = endPos;
 				transform.position = tempPos2;
 				move = false;
 				addDelay = true;

@@ -22,7 +22,7 @@ public class Utils : MonoBehaviour {
 	
 	public static GameObject GetGameObject(string resourceName)
 	{
-		GameObject job = null;
+		GameObject clone = null;
 		GameObject gameObject = null;
 		
 		// Only the first two segments are used: "a/b/c" loads assets/a/b.
@@ -37,13 +37,13 @@ public class Utils : MonoBehaviour {
 		// The clone is placed at the origin with no rotation; a missing resource logs and returns
 		// null.
 		if (gameObject)
-			job = (GameObject)Instantiate(gameObject, Vector3.zero, Quaternion.identity);
+			clone = (GameObject)Instantiate(gameObject, Vector3.zero, Quaternion.identity);
 		else {
 			Debug.Log("Keine Resource mit dem Namen " + Path.Combine("assets", resourceName) + " vorhanden");
 			return null;
 		}
 		
-		return job;
+		return clone;
 		
 	}
 
