@@ -53,7 +53,7 @@ public class Grid_01 : MonoBehaviour
 	public virtual void Awake()
 	{
 		Application.targetFrameRate = 600;
-		screenSize = Camera.main.ScreenToWorldPoint(new Vector3((float)Screen.width, (float)Screen.height, (0f - Camera.main.transform.position.z)));
+		screenSize = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, -Camera.main.transform.position.z));
 		screenManager = ScreenManager.GetInstance();
 		renderGrid();
 	}
@@ -67,60 +67,60 @@ public class Grid_01 : MonoBehaviour
 	{
 		boxes = new List<BoxBase>();
 		items = new List<GridItem>();
-		int num = 0;
-		float num2 = (float)(-6);
-		float num3 = (float)0;
+		int column = 0;
+		float cellX = -6;
+		float cellY = 0;
 		for (int i = 0; i < 168; i++)
 		{
 			GameObject original = (GameObject)Resources.Load("GridItem", typeof(GameObject));
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original, Vector3.zero, Quaternion.identity);
-			gameObject.transform.SetParent(base.transform);
-			gameObject.transform.localPosition = new Vector3(num2, num3, gameObject.transform.localPosition.z);
-			GridItem component = gameObject.GetComponent<GridItem>();
+			GameObject clone = (GameObject)Instantiate(original, Vector3.zero, Quaternion.identity);
+			clone.transform.SetParent(transform);
+			clone.transform.localPosition = new Vector3(cellX, cellY, clone.transform.localPosition.z);
+			GridItem gridItem = clone.GetComponent<GridItem>();
 			bool enable = true;
 			bool lastLine = false;
 			bool firstLine = false;
 			// The row at y = -7 is flagged lastLine; every row from y = -8 down is created
 			// disabled, and only the y = -8 row among those is flagged firstLine.
-			if (num3 == -7f)
+			if (cellY == -7f)
 			{
 				lastLine = true;
 			}
-			if (num3 <= -8f)
+			if (cellY <= -8f)
 			{
 				enable = false;
-				if (num3 == -8f)
+				if (cellY == -8f)
 				{
 					firstLine = true;
 				}
 			}
-			component.init(i, enable, firstLine, lastLine);
-			gridSize = component.size;
-			items.Add(component);
-			num2 += 1f;
-			num++;
-			if (num == colNum)
+			gridItem.init(i, enable, firstLine, lastLine);
+			gridSize = gridItem.size;
+			items.Add(gridItem);
+			cellX += 1f;
+			column++;
+			if (column == colNum)
 			{
-				num2 = (float)(-6);
-				num3--;
-				num = 0;
+				cellX = -6;
+				cellY--;
+				column = 0;
 			}
 		}
 		// Neighbours are linked only after every cell exists, because setNeighbors is handed the
 		// complete list.
 		for (int j = 0; j < items.Count; j++)
 		{
-			GridItem gridItem = items[j];
-			gridItem.setNeighbors(items);
+			GridItem item = items[j];
+			item.setNeighbors(items);
 		}
 		// The borders are taken from the camera's top-right world corner, so they depend on Awake
 		// having set screenSize first. For example, with screenSize.x = 7.3 and gridSize = 1,
 		// hGridNum = 7, leftBorder = -7 + 0.5 - 0.5 = -7 and rightBorder = 7.
 		hGridNum = (int)(screenSize.x / gridSize);
 		vGridNum = (int)(screenSize.y / gridSize);
-		bottomBorder = (0f - ((float)vGridNum * gridSize)) + gridSize / 2f - ((float)9 / (float)10);
-		leftBorder = (0f - ((float)hGridNum * gridSize)) + gridSize / 2f - 0.5f;
-		rightBorder = (float)hGridNum * gridSize - gridSize / 2f + 0.5f;
+		bottomBorder = -(vGridNum * gridSize) + gridSize / 2f - 0.9f;
+		leftBorder = -(hGridNum * gridSize) + gridSize / 2f - 0.5f;
+		rightBorder = hGridNum * gridSize - gridSize / 2f + 0.5f;
 	}
 
 	public virtual void addBox(BoxBase boxBase)
@@ -156,7 +156,7 @@ public class Grid_01 : MonoBehaviour
 		if (boxBaseBackup != null)
 		{
 			boxBaseBackup.gameObject.SetActive(true);
-			boxBaseBackup.init(true, (GameAssetData)null, (GameData)null, 0f);
+			boxBaseBackup.init(true, null, null, 0f);
 		}
 		if (newBoxBase != null)
 		{
@@ -200,11 +200,11 @@ public class Grid_01 : MonoBehaviour
 	{
 		if (connectableBoxBase != null)
 		{
-			print((("Add " + connectableBoxBase.name) as object));
+			print("Add " + connectableBoxBase.name);
 		}
 		if (boxBase.newBoxBase != null)
 		{
-			print((("falling " + boxBase.newBoxBase.name) as object));
+			print("falling " + boxBase.newBoxBase.name);
 		}
 		List<BoxBase> list = new List<BoxBase>();
 		if (boxBase.newBoxBase != null)
@@ -216,27 +216,27 @@ public class Grid_01 : MonoBehaviour
 			// The merged piece replaces the preview, so the selection is reset to a new empty list
 			// rather than cleared in place.
 			lastSelection = new List<GridItem>();
-			BoxBase boxBase2 = list[0];
+			BoxBase target = list[0];
 			for (int i = 0; i < boxBase.boxes.Count; i++)
 			{
 				Box box = boxBase.boxes[i];
-				box.transform.SetParent(boxBase2.boxHolder.transform);
+				box.transform.SetParent(target.boxHolder.transform);
 			}
 			boxBase.deleteItem();
 			for (int j = 1; j < list.Count; j++)
 			{
-				BoxBase boxBase3 = list[j];
-				for (int k = 0; k < boxBase3.boxes.Count; k++)
+				BoxBase merged = list[j];
+				for (int k = 0; k < merged.boxes.Count; k++)
 				{
-					Box box2 = boxBase3.boxes[k];
-					box2.transform.SetParent(boxBase2.boxHolder.transform);
+					Box box = merged.boxes[k];
+					box.transform.SetParent(target.boxHolder.transform);
 				}
-				boxBase3.deleteItem();
+				merged.deleteItem();
 			}
-			boxBase2.unbreakable = false;
-			boxBase2.setBoxes(false);
-			boxBase2.hideMarker();
-			boxBase2.addDust();
+			target.unbreakable = false;
+			target.setBoxes(false);
+			target.hideMarker();
+			target.addDust();
 			SoundEffects.playSound("connect");
 		}
 		else
@@ -302,7 +302,7 @@ public class Grid_01 : MonoBehaviour
 	{
 		for (int i = 0; i < box.boxes.Count; i++)
 		{
-			Box box2 = box.boxes[i];
+			Box movedBox = box.boxes[i];
 			for (int j = 0; j < boxes.Count; j++)
 			{
 				BoxBase boxBase = boxes[j];
@@ -310,19 +310,19 @@ public class Grid_01 : MonoBehaviour
 				{
 					for (int k = 0; k < boxBase.boxes.Count; k++)
 					{
-						Box box3 = boxBase.boxes[k];
-						float num = box3.transform.position.x - box3.size / 2f;
-						float num2 = box3.transform.position.x + box3.size / 2f;
-						float num3 = box3.transform.position.y + box3.size / 2f;
-						float num4 = box3.transform.position.y - box3.size / 2f;
-						if (!(box2.gameObject.transform.position.x < num) && !(box2.gameObject.transform.position.x > num2) && !(box2.gameObject.transform.position.y > num3) && !(box2.gameObject.transform.position.y < num4))
+						Box placedBox = boxBase.boxes[k];
+						float left = placedBox.transform.position.x - placedBox.size / 2f;
+						float right = placedBox.transform.position.x + placedBox.size / 2f;
+						float top = placedBox.transform.position.y + placedBox.size / 2f;
+						float bottom = placedBox.transform.position.y - placedBox.size / 2f;
+						if (!(movedBox.gameObject.transform.position.x < left) && !(movedBox.gameObject.transform.position.x > right) && !(movedBox.gameObject.transform.position.y > top) && !(movedBox.gameObject.transform.position.y < bottom))
 						{
 							return false;
 						}
 					}
 				}
 			}
-			if (!(box2.transform.position.x < leftBorder) && !(box2.transform.position.x > rightBorder) && !(box2.transform.position.y < bottomBorder))
+			if (!(movedBox.transform.position.x < leftBorder) && !(movedBox.transform.position.x > rightBorder) && !(movedBox.transform.position.y < bottomBorder))
 			{
 				continue;
 			}
@@ -367,11 +367,11 @@ public class Grid_01 : MonoBehaviour
 	public virtual bool getItemEnable(BoxBase box, GridItem tempItem, Box tempBox)
 	{
 		bool result = false;
-		float num = tempItem.pos.x - tempItem.size / 2f;
-		float num2 = tempItem.pos.x + tempItem.size / 2f;
-		float num3 = tempItem.pos.y + tempItem.size / 2f;
-		float num4 = tempItem.pos.y - tempItem.size / 2f;
-		if (!(tempBox.transform.position.x <= num) && !(tempBox.transform.position.x >= num2) && !(tempBox.transform.position.y >= num3) && !(tempBox.transform.position.y <= num4) && (box.raycastResult == null || box.raycastResult.Count <= 0) && tempItem.enable && insertEnable)
+		float left = tempItem.pos.x - tempItem.size / 2f;
+		float right = tempItem.pos.x + tempItem.size / 2f;
+		float top = tempItem.pos.y + tempItem.size / 2f;
+		float bottom = tempItem.pos.y - tempItem.size / 2f;
+		if (!(tempBox.transform.position.x <= left) && !(tempBox.transform.position.x >= right) && !(tempBox.transform.position.y >= top) && !(tempBox.transform.position.y <= bottom) && (box.raycastResult == null || box.raycastResult.Count <= 0) && tempItem.enable && insertEnable)
 		{
 			result = true;
 		}
@@ -408,39 +408,39 @@ public class Grid_01 : MonoBehaviour
 				boxBase.hideMarker();
 			}
 		}
-		Box box2 = null;
-		GridItem gridItem2 = null;
+		Box pieceBox = null;
+		GridItem item = null;
 		for (int k = 0; k < box.boxes.Count; k++)
 		{
-			box2 = box.boxes[k];
+			pieceBox = box.boxes[k];
 			for (int l = 0; l < items.Count; l++)
 			{
-				gridItem2 = items[l];
-				bool itemEnable = getItemEnable(box, gridItem2, box2);
+				item = items[l];
+				bool itemEnable = getItemEnable(box, item, pieceBox);
 				if (itemEnable && detectCollision)
 				{
-					setBoxBaseDistances(gridItem2, box2, touchPos);
+					setBoxBaseDistances(item, pieceBox, touchPos);
 				}
 			}
 		}
 		for (int m = 0; m < box.boxes.Count; m++)
 		{
-			box2 = box.boxes[m];
+			pieceBox = box.boxes[m];
 			for (int n = 0; n < items.Count; n++)
 			{
-				gridItem2 = items[n];
-				bool itemEnable2 = getItemEnable(box, gridItem2, box2);
-				if (itemEnable2 && detectCollision)
+				item = items[n];
+				bool itemEnable = getItemEnable(box, item, pieceBox);
+				if (itemEnable && detectCollision)
 				{
-					gridItem2.currentBox = box2;
-					box2.gridItem = gridItem2;
-					previewItems.Add(gridItem2);
-					gridItem2.setActive();
+					item.currentBox = pieceBox;
+					pieceBox.gridItem = item;
+					previewItems.Add(item);
+					item.setActive();
 					if (detectCollision)
 					{
 						if (connectableBoxBase != null)
 						{
-							setMarker(gridItem2, box2);
+							setMarker(item, pieceBox);
 						}
 						if (boxBaseBackup != null)
 						{
@@ -448,83 +448,83 @@ public class Grid_01 : MonoBehaviour
 						}
 					}
 				}
-				else if (gridItem2.currentBox != null && gridItem2.currentBox == box2 && insertEnable)
+				else if (item.currentBox != null && item.currentBox == pieceBox && insertEnable)
 				{
-					gridItem2.setInactive();
+					item.setInactive();
 				}
 			}
 		}
 		// A drop target is searched for only when every preview cell is a sky cell.
-		bool flag = true;
+		bool isSky = true;
 		if (previewItems == null || previewItems.Count <= 0)
 		{
-			flag = false;
+			isSky = false;
 		}
-		for (int num = 0; previewItems != null && num < previewItems.Count; num++)
+		for (int i = 0; previewItems != null && i < previewItems.Count; i++)
 		{
-			GridItem gridItem3 = previewItems[num];
-			if (!gridItem3.isSky)
+			GridItem previewItem = previewItems[i];
+			if (!previewItem.isSky)
 			{
-				flag = false;
+				isSky = false;
 			}
 		}
-		if (flag && box != null)
+		if (isSky && box != null)
 		{
-			float num2 = 1000f;
+			float shortest = 1000f;
 			if (!box.getConnectable())
 			{
-				for (int num3 = 0; num3 < previewItems.Count; num3++)
+				for (int i = 0; i < previewItems.Count; i++)
 				{
-					GridItem gridItem4 = previewItems[num3];
-					for (int num4 = 0; num4 < box.bottomBoxes.Count; num4++)
+					GridItem previewItem = previewItems[i];
+					for (int j = 0; j < box.bottomBoxes.Count; j++)
 					{
-						Box box3 = box.bottomBoxes[(num4)];
-						if (gridItem4.currentBox == box3)
+						Box bottomBox = box.bottomBoxes[j];
+						if (previewItem.currentBox == bottomBox)
 						{
-							bool flag2 = false;
-							gridItem4.currentBox.tempBottomDistance = -100;
-							gridItem4.currentBox.detectedBox = null;
+							bool found = false;
+							previewItem.currentBox.tempBottomDistance = -100;
+							previewItem.currentBox.detectedBox = null;
 							// Scans at most 9 rows straight down from each bottom box, stopping at
 							// the first occupied sky or lastLine cell. For example, a cell with id
 							// 5 checks ids 17, 29, and so on. The shortest such distance across
-							// bottom boxes becomes num2, which starts at 1000 as the "none found"
-							// value.
-							for (int num5 = 1; num5 < 10; num5++)
+							// bottom boxes becomes shortest, which starts at 1000 as the "none
+							// found" value.
+							for (int rows = 1; rows < 10; rows++)
 							{
-								if (gridItem4.id + colNum * num5 < items.Count)
+								if (previewItem.id + colNum * rows < items.Count)
 								{
-									GridItem gridItem5 = items[(gridItem4.id + colNum * num5)];
-									if ((gridItem5.isSky || gridItem5.lastLine) && !flag2 && gridItem5.currentBox != null)
+									GridItem nextItem = items[previewItem.id + colNum * rows];
+									if ((nextItem.isSky || nextItem.lastLine) && !found && nextItem.currentBox != null)
 									{
-										flag2 = true;
-										if (num5 <= num2)
+										found = true;
+										if (rows <= shortest)
 										{
-											num2 = (float)num5;
+											shortest = rows;
 										}
-										gridItem4.currentBox.tempBottomDistance = num5;
-										gridItem4.currentBox.detectedBox = gridItem5.currentBox;
+										previewItem.currentBox.tempBottomDistance = rows;
+										previewItem.currentBox.detectedBox = nextItem.currentBox;
 									}
 								}
 							}
 						}
 					}
-					for (int num6 = 0; num6 < box.bottomBoxes.Count; num6++)
+					for (int j = 0; j < box.bottomBoxes.Count; j++)
 					{
-						Box box4 = box.bottomBoxes[(num6)];
-						box4.hideMarker();
-						if (box4.detectedBox != null)
+						Box bottomBox = box.bottomBoxes[j];
+						bottomBox.hideMarker();
+						if (bottomBox.detectedBox != null)
 						{
-							box4.detectedBox.hideMarker();
+							bottomBox.detectedBox.hideMarker();
 						}
 						// Only the bottom boxes at the minimum distance are highlighted and set
 						// newBoxBase. When several are tied, the last one processed decides.
-						if (box4.tempBottomDistance == num2)
+						if (bottomBox.tempBottomDistance == shortest)
 						{
-							box4.setHighlight("bottom");
-							if (box4.detectedBox != null)
+							bottomBox.setHighlight("bottom");
+							if (bottomBox.detectedBox != null)
 							{
-								box4.detectedBox.setHighlight("top");
-								box.newBoxBase = box4.detectedBox.boxBase;
+								bottomBox.detectedBox.setHighlight("top");
+								box.newBoxBase = bottomBox.detectedBox.boxBase;
 							}
 						}
 					}
@@ -585,42 +585,42 @@ public class Grid_01 : MonoBehaviour
 	public virtual void detectNearestBoxBase(Box tempBox)
 	{
 		connectableBoxBase = null;
-		BoxBase boxBase = null;
-		float num = 100f;
+		BoxBase nearest = null;
+		float smallest = 100f;
 		for (int i = 0; i < boxes.Count; i++)
 		{
-			BoxBase boxBase2 = boxes[i];
-			if (tempBox.boxBase != boxBase2 && !(boxBase2.boxDistance >= 100f) && !(boxBase2.boxDistance > num))
+			BoxBase boxBase = boxes[i];
+			if (tempBox.boxBase != boxBase && !(boxBase.boxDistance >= 100f) && !(boxBase.boxDistance > smallest))
 			{
-				num = boxBase2.boxDistance;
-				boxBase = boxBase2;
+				smallest = boxBase.boxDistance;
+				nearest = boxBase;
 			}
 		}
-		List<BoxBase> list = new List<BoxBase>();
+		List<BoxBase> tied = new List<BoxBase>();
 		for (int j = 0; j < boxes.Count; j++)
 		{
-			BoxBase boxBase3 = boxes[j];
-			if (tempBox.boxBase != boxBase3 && boxBase3.boxDistance == num)
+			BoxBase boxBase = boxes[j];
+			if (tempBox.boxBase != boxBase && boxBase.boxDistance == smallest)
 			{
-				list.Add(boxBase3);
+				tied.Add(boxBase);
 			}
 		}
-		if (list.Count >= 2)
+		if (tied.Count >= 2)
 		{
-			float touchNum = 100f;
-			for (int k = 0; k < list.Count; k++)
+			float smallestTouch = 100f;
+			for (int k = 0; k < tied.Count; k++)
 			{
-				BoxBase boxBase4 = list[k];
-				if (tempBox.boxBase != boxBase4 && !(boxBase4.touchDistance > touchNum))
+				BoxBase boxBase = tied[k];
+				if (tempBox.boxBase != boxBase && !(boxBase.touchDistance > smallestTouch))
 				{
-					touchNum = boxBase4.touchDistance;
-					boxBase = boxBase4;
+					smallestTouch = boxBase.touchDistance;
+					nearest = boxBase;
 				}
 			}
 		}
-		if (boxBase != null && !(num >= 2f))
+		if (nearest != null && !(smallest >= 2f))
 		{
-			connectableBoxBase = boxBase;
+			connectableBoxBase = nearest;
 		}
 	}
 }

@@ -58,7 +58,7 @@ public class Grid_origin: MonoBehaviour {
 			localPos.x = posX;
 			localPos.y = posY;
 			gridItemInstance.transform.localPosition = localPos;
-			var itemID = gridItemInstance.GetComponent<GridItem>();
+			var newItem = gridItemInstance.GetComponent<GridItem>();
 			var enable = true;
 			var visible = false;
 			var lastLine = false;
@@ -73,11 +73,11 @@ public class Grid_origin: MonoBehaviour {
 					lastLine = true;
 				}
 			}
-			itemID.init(i, enable, lastLine, visible);
+			newItem.init(i, enable, lastLine, visible);
 			// Overwritten on every pass, so the border maths below uses the size of the last cell
 			// created.
-			gridSize = itemID.size;
-			items.Add(itemID);
+			gridSize = newItem.size;
+			items.Add(newItem);
 			posX += 1;
 			j++;
 			if (j == colNum) {
