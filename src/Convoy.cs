@@ -39,17 +39,17 @@ public class Convoy : UnityEngine.MonoBehaviour
 	{
 		if(this.counter < this.boats.Count)
 		{
-			string boatName = (string)this.boats[this.counter];
-			StaticBoxBase boatCharge = (StaticBoxBase)this.chargeList[this.counter];
+			string boatName = this.boats[this.counter];
+			StaticBoxBase boatCharge = this.chargeList[this.counter];
 			// Incremented before naming, so holders are named from "boat1".
 			this.counter++;
-			UnityEngine.GameObject boatHolderClip = new UnityEngine.GameObject();
-			boatHolderClip.name = RuntimeServices.op_Addition("boat", ((object)this.counter));
-			boatHolderClip.transform.SetParent(this.transform);
-			UnityEngine.Vector3 boatPosition = boatHolderClip.transform.localPosition;
+			UnityEngine.GameObject boatHolder = new UnityEngine.GameObject();
+			boatHolder.name = RuntimeServices.op_Addition("boat", ((object)this.counter));
+			boatHolder.transform.SetParent(this.transform);
+			UnityEngine.Vector3 boatPosition = boatHolder.transform.localPosition;
 			boatPosition.y = 0;
-			boatHolderClip.transform.localPosition = boatPosition;
-			this.convoyBoat = (ConvoyBoat)boatHolderClip.AddComponent<ConvoyBoat>();
+			boatHolder.transform.localPosition = boatPosition;
+			this.convoyBoat = boatHolder.AddComponent<ConvoyBoat>();
 			this.convoyBoats.Add(this.convoyBoat);
 			this.convoyBoat.init(this, new CallableAction<float>(this.addBoat), xPos, boatName, this.counter, boatCharge);
 		}
@@ -64,7 +64,7 @@ public class Convoy : UnityEngine.MonoBehaviour
 	public virtual void startDeleteConvoy()
 	{
 		// A one-off call after one second.
-		this.Invoke("deleteConvoy", ((float)1));
+		this.Invoke("deleteConvoy", 1f);
 	}
 
 	public virtual void resetContainter()

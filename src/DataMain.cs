@@ -76,10 +76,9 @@ public class DataMain
 	/// </summary>
 	public virtual void updateStructure(DataMain newData)
 	{
-		Boo.Lang.Builtins.print(((object)newData.DataThemes.Count));
+		Boo.Lang.Builtins.print(newData.DataThemes.Count);
 		for (int i = 0; i < newData.DataThemes.Count; i++)
 		{
-			DataTheme Theme = (DataTheme)newData.DataThemes[i];
 			Boo.Lang.Builtins.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(((object)i), " / "), ((object)this.DataThemes.Count)));
 		}
 	}

@@ -48,8 +48,8 @@ public class Game : MonoBehaviour
 	{
 		if (!defaultManager)
 		{
-			GameObject gameObject = new GameObject("Game");
-			defaultManager = (Game)gameObject.AddComponent(typeof(Game));
+			GameObject gameHolder = new GameObject("Game");
+			defaultManager = (Game)gameHolder.AddComponent(typeof(Game));
 		}
 		return defaultManager;
 	}
@@ -102,7 +102,7 @@ public class Game : MonoBehaviour
 
 	public virtual void removeSceneAnimation()
 	{
-		if ((bool)sceneAnimation)
+		if (sceneAnimation)
 		{
 			UnityEngine.Object.Destroy(sceneAnimation);
 		}
@@ -110,7 +110,7 @@ public class Game : MonoBehaviour
 
 	public virtual void letsDance()
 	{
-		if ((bool)GameObject.Find("Piet"))
+		if (GameObject.Find("Piet"))
 		{
 			GameObject.Find("Piet").GetComponent("Piet").SendMessage("letsDance");
 		}
@@ -118,7 +118,7 @@ public class Game : MonoBehaviour
 
 	public virtual void resetPiet()
 	{
-		if ((bool)GameObject.Find("Piet"))
+		if (GameObject.Find("Piet"))
 		{
 			GameObject.Find("Piet").GetComponent("Piet").SendMessage("resetAnimation");
 		}
@@ -126,7 +126,7 @@ public class Game : MonoBehaviour
 
 	public virtual void playInsertAnim()
 	{
-		if ((bool)GameObject.Find("Piet"))
+		if (GameObject.Find("Piet"))
 		{
 			GameObject.Find("Piet").GetComponent("Piet").SendMessage("playInsertAnim");
 		}
@@ -134,7 +134,7 @@ public class Game : MonoBehaviour
 
 	public virtual void setErrorReaction(int charge, int task)
 	{
-		if ((bool)GameObject.Find("Piet"))
+		if (GameObject.Find("Piet"))
 		{
 			// A charge above the task sends "minCharge"; a charge equal to or below it sends
 			// "maxCharge".
@@ -156,7 +156,7 @@ public class Game : MonoBehaviour
 
 	public virtual void setError(int charge, int task)
 	{
-		if ((bool)assets)
+		if (assets)
 		{
 			assets.setError();
 		}
@@ -168,7 +168,7 @@ public class Game : MonoBehaviour
 
 	public virtual void setCorrect()
 	{
-		if ((bool)assets)
+		if (assets)
 		{
 			assets.setCorrect();
 		}
@@ -179,7 +179,7 @@ public class Game : MonoBehaviour
 
 	public virtual void resetSky()
 	{
-		if ((bool)assets)
+		if (assets)
 		{
 			assets.resetSky();
 		}

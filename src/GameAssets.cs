@@ -50,16 +50,16 @@ public class GameAssets : MonoBehaviour
 		waterReflection.init(skyColor);
 		foreach (Transform child in background.transform)
 		{
-			SpriteRenderer component = child.GetComponent<SpriteRenderer>();
-			if ((bool)component)
+			SpriteRenderer spriteRenderer = child.GetComponent<SpriteRenderer>();
+			if (spriteRenderer)
 			{
-				component.sortingOrder = -20;
+				spriteRenderer.sortingOrder = -20;
 				Vector3 position = child.position;
 				// Background sprites are pushed to z = 1.
 				position.z = 1f;
 				child.position = position;
-				component.color = bgAssetColor;
-				backgroundRenderer.Add(component);
+				spriteRenderer.color = bgAssetColor;
+				backgroundRenderer.Add(spriteRenderer);
 			}
 		}
 		foreach (Transform child in foreground.transform)
@@ -102,7 +102,7 @@ public class GameAssets : MonoBehaviour
 
 	public virtual void resetSky()
 	{
-		if ((bool)skyRenderer)
+		if (skyRenderer)
 		{
 			// Skips the reset when the sky already shows skyColor, so repeated calls touch no
 			// renderers.

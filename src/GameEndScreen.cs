@@ -91,15 +91,15 @@ public class GameEndScreen : MonoBehaviour
 
 	public virtual void resetPanel()
 	{
-		if ((bool)bgAsset)
+		if (bgAsset)
 		{
 			UnityEngine.Object.Destroy(bgAsset);
 		}
-		if ((bool)activeBoat)
+		if (activeBoat)
 		{
 			UnityEngine.Object.Destroy(activeBoat);
 		}
-		if ((bool)defaultBoat)
+		if (defaultBoat)
 		{
 			UnityEngine.Object.Destroy(defaultBoat);
 		}
@@ -124,7 +124,7 @@ public class GameEndScreen : MonoBehaviour
 		{
 			setNewBox = false;
 		}
-		if ((bool)present)
+		if (present)
 		{
 			present.deleteItem();
 		}
@@ -134,19 +134,19 @@ public class GameEndScreen : MonoBehaviour
 		// Throws if the harbour has no levels.
 		lastLevel = currentHarbour.Level[currentHarbour.Level.Count - 1];
 		bgColor = Utils.getColor(currentHarbour.colorTheme, "bgColor");
-		SpriteRenderer component = transform.Find("bg").GetComponent<SpriteRenderer>();
-		component.color = bgColor;
-		if ((bool)bgAsset)
+		SpriteRenderer bgRenderer = transform.Find("bg").GetComponent<SpriteRenderer>();
+		bgRenderer.color = bgColor;
+		if (bgAsset)
 		{
 			UnityEngine.Object.Destroy(bgAsset);
 		}
 		bgAsset = Utils.GetGameObject(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Worlds/", currentHarbour.assets.name), "_result"));
 		bgAsset.transform.SetParent(transform);
-		Color32 color = Utils.getColor(currentHarbour.colorTheme, "bgAssetColor");
-		SpriteRenderer component2 = bgAsset.transform.Find("image").GetComponent<SpriteRenderer>();
-		component2.sortingLayerName = "back";
-		component2.sortingOrder = 1;
-		component2.color = color;
+		Color32 bgAssetColor = Utils.getColor(currentHarbour.colorTheme, "bgAssetColor");
+		SpriteRenderer bgAssetRenderer = bgAsset.transform.Find("image").GetComponent<SpriteRenderer>();
+		bgAssetRenderer.sortingLayerName = "back";
+		bgAssetRenderer.sortingOrder = 1;
+		bgAssetRenderer.color = bgAssetColor;
 		// harbourID is 1-based; with no match it keeps its value from the previous call.
 		for (int i = 0; i < currentTheme.Harbours.Count; i++)
 		{
@@ -310,9 +310,7 @@ public class GameEndScreen : MonoBehaviour
 		XmlNodeList childNodes = global::Main.contentData.ChildNodes[0].SelectSingleNode(Boo.Lang.Runtime.RuntimeServices.op_Addition(global::Main.lan, "/label[@id=\"resultTitle\"]")).ChildNodes;
 		// The int Range excludes its upper bound, so any title node may be chosen.
 		int index = UnityEngine.Random.Range(0, childNodes.Count);
-		string innerText = childNodes[index].InnerText;
-		title.text = innerText;
-		title.gameObject.SetActive(true);
+		title.text = childNodes[index].InnerText;
 		title.gameObject.SetActive(true);
 		highLightAnim.SetActive(true);
 	}
@@ -351,11 +349,11 @@ public class GameEndScreen : MonoBehaviour
 	{
 		foreach (Transform child in boxHolder)
 		{
-			StaticBoxBase component = child.GetComponent<StaticBoxBase>();
+			StaticBoxBase charge = child.GetComponent<StaticBoxBase>();
 			// Only StaticBoxBase children are deleted; chargeList is emptied separately.
-			if ((bool)component)
+			if (charge)
 			{
-				component.deleteItem();
+				charge.deleteItem();
 			}
 		}
 		if (chargeList != null)

@@ -64,15 +64,15 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		// holder object is created.
 		if(!ScreenManager.defaultManager)
 		{
-			UnityEngine.GameObject sceenManagerClip = new UnityEngine.GameObject("ScreenManager");
-				ScreenManager.defaultManager = (ScreenManager)sceenManagerClip.AddComponent(typeof(ScreenManager));
+			UnityEngine.GameObject managerHolder = new UnityEngine.GameObject("ScreenManager");
+			ScreenManager.defaultManager = (ScreenManager)managerHolder.AddComponent(typeof(ScreenManager));
 		}
 		return ScreenManager.defaultManager;
 	}
 
 	public virtual void init()
 	{
-		ScreenManager.loader = (XMLLoader)UnityEngine.GameObject.Find("XMLLoader").GetComponent<XMLLoader>();
+		ScreenManager.loader = UnityEngine.GameObject.Find("XMLLoader").GetComponent<XMLLoader>();
 		try
 		{
 		// A missing or unreadable save file makes loadData throw; the bundled defaults are then
@@ -88,11 +88,11 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		this.checkLevelDataUpdate();
 		this.themesPanel.renderPanel(this.dataMain);
 		UnityEngine.GameObject logo = UnityEngine.GameObject.Find("logo");
-		if((bool )logo)
+		if(logo)
 		{
 			UnityEngine.Object.Destroy(logo);
 		}
-		ScreenManager.enableSFX = (bool)this.dataMain.gameSettings.enableSFX;
+		ScreenManager.enableSFX = this.dataMain.gameSettings.enableSFX;
 		// Only the static flag is set here; the loop tracker is started right after.
 		this.enableLoops(this.dataMain.gameSettings.enableMusic);
 		this.loopTracker.startLoops();
@@ -119,7 +119,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		this.blendCloseCallback = null;
 		// Scaling the blend to 6 covers the screen; onFadeIn fires when it finishes, so the screen
 		// swap happens hidden behind it.
-		iTween.ScaleTo(this.blend, iTween.Hash(new object[]{"x", (((float)(6))), "y", (((float)(6))), "easeType", "easeOutQuad", "time", (((float)(0.4F))), "onComplete", "onFadeIn", "onCompleteTarget", ((UnityEngine.Component)this).gameObject}));
+		iTween.ScaleTo(this.blend, iTween.Hash(new object[]{"x", 6f, "y", 6f, "easeType", "easeOutQuad", "time", 0.4f, "onComplete", "onFadeIn", "onCompleteTarget", this.gameObject}));
 		if(setIcon)
 		{
 			// A single delayed call that shows the icon after the blend has started growing.
@@ -154,7 +154,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 				}
 				case  "LevelInfo" :
 				{
-					if((bool )this.dataMain.gameSettings.tutorial)
+					if(this.dataMain.gameSettings.tutorial)
 					{
 						this.nextLoopName = "menuLoop";
 					}
@@ -211,7 +211,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 	public virtual void fadeOut()
 	{
 		this.icon.SetActive(false);
-		iTween.ScaleTo(this.blend, iTween.Hash(new object[]{"x", ((float)(0)), "y", ((float)(0)), "easeType", "easeOutQuad", "time", ((float)(0.35F))}));
+		iTween.ScaleTo(this.blend, iTween.Hash(new object[]{"x", 0f, "y", 0f, "easeType", "easeOutQuad", "time", 0.35f}));
 		// Loops only change while the blend shrinks, so a screen that keeps the same loop name
 		// causes no restart.
 		if(ScreenManager.enableMusic && !String.IsNullOrEmpty(this.nextLoopName) && this.nextLoopName != this.currentLoopName)
@@ -228,11 +228,11 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		this.settingsScreen.hidePanel();
 		// The themes panel is only hidden when it sits at y = 0, which is taken as its shown
 		// position.
-		if(((float)this.themesPanel.transform.position.y) == ((float)0))
+		if(this.themesPanel.transform.position.y == 0)
 		{
 			this.themesPanel.hidePanel();
 		}
-		if((bool)this.tutorial && (bool)this.tutorial.gameObject)
+		if(this.tutorial && this.tutorial.gameObject)
 		{
 			this.tutorial.hidePanel();
 		}
@@ -252,7 +252,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		if(this.currentScreenName == "Start")
 		{
 			this.startScreen.showPanel();
-			UnityEngine.Camera.main.backgroundColor = new UnityEngine.Color32(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(255)));
+			UnityEngine.Camera.main.backgroundColor = new UnityEngine.Color32(0, 0, 0, 255);
 		}
 		if(this.currentScreenName == "Settings")
 		{
@@ -265,16 +265,16 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		}
 		if(this.currentScreenName == "LevelInfo")
 		{
-			if((bool)this.dataMain.gameSettings.tutorial)
+			if(this.dataMain.gameSettings.tutorial)
 			{
-				UnityEngine.GameObject tetorialClip = Utils.GetGameObject("Tutorial");
-				this.tutorial = ((LevelInfoScreen)tetorialClip.GetComponent(typeof(LevelInfoScreen)));
+				UnityEngine.GameObject tutorialObject = Utils.GetGameObject("Tutorial");
+				this.tutorial = (LevelInfoScreen)tutorialObject.GetComponent(typeof(LevelInfoScreen));
 				this.tutorial.showPanel();
 				this.tutorial.data = this.currentLevelData;
 			}
 			else
 			{
-				if((bool)this.tutorial && (bool)this.tutorial.gameObject)
+				if(this.tutorial && this.tutorial.gameObject)
 				{
 					UnityEngine.Object.Destroy(this.tutorial.gameObject);
 				}
@@ -285,7 +285,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		}
 		if(this.currentScreenName == "Game")
 		{
-			if((bool)this.dataMain.gameSettings.tutorial)
+			if(this.dataMain.gameSettings.tutorial)
 			{
 				// Reaching a game marks the tutorial as seen; it is persisted by the next
 				// SaveData.
@@ -354,9 +354,9 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		// Range with ints excludes the upper bound, so harbour 0 is never picked; a theme with a
 		// single harbour always yields index 1 and throws.
 		int random = UnityEngine.Random.Range(1, dataTheme.Harbours.Count);
-		DataHarbour harbour = (DataHarbour)dataTheme.Harbours[random];
+		DataHarbour harbour = dataTheme.Harbours[random];
 		random = UnityEngine.Random.Range(0, harbour.Level.Count);
-		LevelData level = (LevelData)harbour.Level[random];
+		LevelData level = harbour.Level[random];
 		// Theme must be set before harbour, and harbour before level, because each setter looks up
 		// its ID in the parent just assigned.
 		this.CurrentTheme = dataTheme;
@@ -460,7 +460,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 
 	public virtual void toggleSFX()
 	{
-		if((bool)this.dataMain.gameSettings.enableSFX)
+		if(this.dataMain.gameSettings.enableSFX)
 		{
 			this.dataMain.gameSettings.enableSFX = false;
 		}
@@ -468,7 +468,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		{
 			this.dataMain.gameSettings.enableSFX = true;
 		}
-		ScreenManager.enableSFX = (bool)this.dataMain.gameSettings.enableSFX;
+		ScreenManager.enableSFX = this.dataMain.gameSettings.enableSFX;
 	}
 
 	public virtual void enableLoops(bool enable)
@@ -478,7 +478,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 
 	public virtual void toggleMusic()
 	{
-		if((bool)this.dataMain.gameSettings.enableMusic)
+		if(this.dataMain.gameSettings.enableMusic)
 		{
 			this.dataMain.gameSettings.enableMusic = false;
 			this.enableLoops(false);
@@ -505,7 +505,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 				// Replaying a finished theme records nothing and does not save.
 				if(!this.CurrentTheme.finished)
 				{
-					if((int)this.CurrentLevel.status == 0)
+					if(this.CurrentLevel.status == 0)
 					{
 						this.CurrentLevel.status = 1;
 					}
@@ -541,7 +541,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		object o;
 		try
 		{
-			o = (object)xs.Deserialize(reader);
+			o = xs.Deserialize(reader);
 		}
 		finally
 		{
@@ -551,8 +551,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		{
 			o = RuntimeServices.Coerce(o, typeof(DataMain));
 		}
-		DataMain newData = (DataMain)o;
-		return newData;
+		return (DataMain)o;
 	}
 
 	public virtual void checkLevelDataUpdate()
@@ -560,7 +559,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		XmlSerializer xs = new XmlSerializer(typeof(DataMain));
 		TextAsset levelData = Resources.Load("appContent/levelData") as TextAsset;
 		MemoryStream stream = new MemoryStream(levelData.bytes);
-		object o = (object)xs.Deserialize(stream);
+		object o = xs.Deserialize(stream);
 		if(!(o is DataMain))
 		{
 			o = RuntimeServices.Coerce(o, typeof(DataMain));
@@ -573,11 +572,11 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		{
 			for(int i = 0; i < newData.DataThemes.Count; i++)
 			{
-				DataTheme Theme = (DataTheme)newData.DataThemes[i];
+				DataTheme theme = newData.DataThemes[i];
 				// Example: 3 saved and 5 bundled themes append indices 3 and 4.
 				if(i > this.dataMain.DataThemes.Count - 1)
 				{
-					this.dataMain.DataThemes.Add(Theme);
+					this.dataMain.DataThemes.Add(theme);
 				}
 			}
 			this.SaveData();
@@ -624,14 +623,14 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 	public virtual void OnApplicationQuit()
 	{
 		// Panel scroll position is stored so it can be restored on the next launch.
-		this.dataMain.gameSettings.themePanelPosition = ((float)this.themesPanel.contentPanel.transform.position.x);
+		this.dataMain.gameSettings.themePanelPosition = this.themesPanel.contentPanel.transform.position.x;
 		this.SaveData();
 	}
 
 	public virtual void Update()
 	{
 		// Forces a full garbage collection every 30 frames.
-		if(((float)(UnityEngine.Time.frameCount % 30)) == ((float)0))
+		if(UnityEngine.Time.frameCount % 30 == 0)
 		{
 			GC.Collect();
 		}
