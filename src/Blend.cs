@@ -26,7 +26,7 @@ public class Blend : MonoBehaviour
 		gameObject.transform.position = coords;
 		spriteRenderer = gameObject.GetComponent (typeof(SpriteRenderer)) as SpriteRenderer;
 		// The sprite is loaded from Resources so that deleteBlend can unload it again.
-		spriteRenderer.sprite = (Sprite) (Resources.Load ("GUI/square",typeof(Sprite)) as Sprite);
+		spriteRenderer.sprite = Resources.Load ("GUI/square",typeof(Sprite)) as Sprite;
 		// Black at alpha 200 of 255, about 78% opacity.
 		spriteRenderer.color = new Color32(0, 0, 0, 200);
 		spriteRenderer.sortingLayerName = layerName;
@@ -65,7 +65,7 @@ public class Blend : MonoBehaviour
 		iTween.Stop(gameObject);
 		Resources.UnloadAsset(spriteRenderer.sprite);
 		spriteRenderer.sprite = null;
-		Destroy((BoxCollider)gameObject.GetComponent(typeof(BoxCollider)));
+		Destroy(gameObject.GetComponent(typeof(BoxCollider)));
 		Destroy(gameObject);
 		return null;
 	}

@@ -114,7 +114,7 @@ public class Boat : MonoBehaviour
 		if(staticBoxBase) staticBoxBase.deleteItem();
 		
 		for(int i =0; i < platforms.Count; i++){
-			Platform platform = (Platform) platforms[i];
+			Platform platform = platforms[i];
 			platform.resetPlatform();
 		}
 		preallocate = false;
@@ -150,9 +150,9 @@ public class Boat : MonoBehaviour
 		for(int i =0; i < platforms.Count; i++){
 			
 			
-			Transform platform = ((Platform) platforms[i]).transform;
+			Transform platform = platforms[i].transform;
 			for(int j =0; j < staticBoxBase.boxes.Count; j++){
-				Transform box = ((Box) staticBoxBase.boxes[j]).transform;
+				Transform box = staticBoxBase.boxes[j].transform;
 				
 				Vector2 dist = (platform.position - box.position);
 				
@@ -169,7 +169,7 @@ public class Boat : MonoBehaviour
 
 	public virtual void  resetPlatforms (){
 		for(int i =0; i < platforms.Count; i++){
-			Platform platform = (Platform) platforms[i];
+			Platform platform = platforms[i];
 			platform.setHighlight(false);
 		}
 		

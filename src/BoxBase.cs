@@ -144,9 +144,8 @@ public class BoxBase : MonoBehaviour
 	public virtual void setToStartPosition()
 	{
 		defaultPosition = transform.position;
-		int x = 10;
 		Vector3 pos = transform.position;
-		pos.x = x;
+		pos.x = 10;
 		transform.position = pos;
 	}
 
@@ -880,8 +879,8 @@ public class BoxBase : MonoBehaviour
 
 			// The clone drops its holeItemHolder and stays inactive, so only its stored state
 			// remains.
-			boxClone = (BoxBase)((BoxBase)Object.Instantiate (this));
-			var holeItemHold = ((GameObject)boxClone.transform.Find ("holeItemHolder").gameObject);
+			boxClone = (BoxBase)Object.Instantiate (this);
+			var holeItemHold = boxClone.transform.Find ("holeItemHolder").gameObject;
 			if(holeItemHold)
 				Object.Destroy (holeItemHold);
 			boxClone.transform.SetParent (transform.parent);
@@ -966,8 +965,8 @@ public class BoxBase : MonoBehaviour
 				endAlign = "top";
 			}
 
-			setSliceAnimPosition ((string)startAlign, new Vector2 (startX, startY));
-			setSliceAnimPosition ((string)endAlign, new Vector2 (startX, endY));
+			setSliceAnimPosition (startAlign, new Vector2 (startX, startY));
+			setSliceAnimPosition (endAlign, new Vector2 (startX, endY));
 		} else {
 
 			if (slicePos == "bottom")
@@ -986,8 +985,8 @@ public class BoxBase : MonoBehaviour
 				endAlign = "left";
 			}
 
-			setSliceAnimPosition ((string)startAlign, new Vector2 (startX, startY));
-			setSliceAnimPosition ((string)endAlign, new Vector2 (endX, startY));
+			setSliceAnimPosition (startAlign, new Vector2 (startX, startY));
+			setSliceAnimPosition (endAlign, new Vector2 (endX, startY));
 		}
 	}
 
@@ -1228,9 +1227,8 @@ public class BoxBase : MonoBehaviour
 		isActive = false;
 		lastPosition = transform.position;
 
-		int y = 0;
 		Vector3 offsetPosition = boxHolder.localPosition;
-		offsetPosition.y = y;
+		offsetPosition.y = 0;
 		boxHolder.localPosition = offsetPosition;
 		shadowHolder.localScale = new Vector3 (1, 1, 1);
 
@@ -1625,9 +1623,8 @@ public class BoxBase : MonoBehaviour
 		if (boatBoxCopy) {
 			boatBoxCopy.transform.SetParent (staticBoxCopy.transform);
 			boatBoxCopy.transform.localPosition = boatBoxPos;
-			int y = 0;
 			Vector3 offsetPosition = boatBoxCopy.boxHolder.localPosition;
-			offsetPosition.y = y;
+			offsetPosition.y = 0;
 			boatBoxCopy.boxHolder.localPosition = offsetPosition;
 			boatBoxCopy.setAsBoatCopyBox ();
 		}
@@ -1688,9 +1685,8 @@ public class BoxBase : MonoBehaviour
 		isActive = false;
 		lastPosition = transform.position;
 
-		int y = 0;
 		Vector3 offsetPosition = boxHolder.localPosition;
-		offsetPosition.y = y;
+		offsetPosition.y = 0;
 		boxHolder.localPosition = offsetPosition;
 		shadowHolder.localScale = new Vector3 (1, 1, 1);
 

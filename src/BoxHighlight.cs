@@ -22,7 +22,7 @@ public class BoxHighlight : UnityEngine.MonoBehaviour
 	public virtual void Start()
 	{
 		// The starting position is the base for the animation offsets each frame.
-		this.defaultPosition = ((UnityEngine.Vector2)this.transform.position);
+		this.defaultPosition = this.transform.position;
 		string newLabel = Utils.getLocatedLabel(this.labelID);
 		this.label.text = newLabel;
 	}
@@ -41,10 +41,10 @@ public class BoxHighlight : UnityEngine.MonoBehaviour
 		this.labelTransform.position = labelPosition;
 		// An unchanged y between two frames is taken as the end of the animation; a label that
 		// starts still is destroyed on its second frame.
-		if(((float)this.lastYPos) == ((float)this.labelTransform.position.y))
+		if(this.lastYPos == this.labelTransform.position.y)
 		{
 			UnityEngine.Object.Destroy(this.gameObject);
 		}
-		this.lastYPos = ((float)this.labelTransform.position.y);
+		this.lastYPos = this.labelTransform.position.y;
 	}
 }

@@ -113,9 +113,8 @@ public class GameScreen : MonoBehaviour {
 			var go = Utils.GetGameObject("Boxes/"+boxName);
 			go.name = boxName;
 			go.transform.SetParent(levelAssets.transform);
-			float z = 20;
 			Vector3 v = go.transform.position;
-			v.x = z;
+			v.x = 20;
 			go.transform.position = v;
 		}
 
@@ -124,9 +123,8 @@ public class GameScreen : MonoBehaviour {
 			var go = Utils.GetGameObject("boats/"+boxName);
 			go.name = boxName;
 			go.transform.SetParent(levelAssets.transform);
-			float z = -20;
 			Vector3 v = go.transform.position;
-			v.x = z;
+			v.x = -20;
 			go.transform.position = v;
 		}
 

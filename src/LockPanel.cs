@@ -64,7 +64,7 @@ public class LockPanel : MonoBehaviour
 		// Random.Range with ints excludes the upper bound, so caseID is 1 to 4. Cases 1 and 3 need
 		// a vertical swipe, cases 2 and 4 a horizontal one.
 		caseID = UnityEngine.Random.Range (1, 5);
-		XmlNode node = ((XmlNode)Main.contentData).ChildNodes [0].SelectSingleNode (Main.lan + "/label[@id=\"lockText" + caseID + "\"]");
+		XmlNode node = Main.contentData.ChildNodes [0].SelectSingleNode (Main.lan + "/label[@id=\"lockText" + caseID + "\"]");
 		string text = node.InnerText.Replace ("font color", "color");
 		// Rewrites font tags into Unity rich-text color tags, then wraps everything in the node's
 		// color.

@@ -49,7 +49,7 @@ public class PanelScroller : MonoBehaviour
         this.targetWidth = targetWidth;
         this.endOffset = endOffset;
         // World x of the right screen edge, used in the end-bound formulas.
-        this.screenWidth = Camera.main.ScreenToWorldPoint(new Vector3((float)Screen.width, 0f, 0f)).x;
+        this.screenWidth = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0f, 0f)).x;
         this.gameObject.AddComponent(typeof(BoxCollider));
         this.gameObject.name = "scrollButton";
         this.gameObject.transform.position = position;

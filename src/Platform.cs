@@ -29,9 +29,8 @@ public class Platform : MonoBehaviour
 		
 		highlight = transform.Find("highlight").gameObject;
 		highlight.SetActive(false);
-			int z = 1;
 			Vector3 posHigh = highlight.transform.localPosition;
-					posHigh.z = z;
+					posHigh.z = 1;
 			highlight.transform.localPosition = posHigh;
 		highlightRenderer = highlight.GetComponent<SpriteRenderer>();
 		highlightRenderer.sortingOrder = 0;

@@ -22,11 +22,10 @@ public class PresentBox : MonoBehaviour
 	/// centres the group and loops its intro animation.
 	/// </summary>
 	public virtual void  init ( Color32 bgColor  ){
-		anim = ((Animator)transform.GetComponent ( typeof ( Animator ) ) );
+		anim = (Animator)transform.GetComponent ( typeof ( Animator ) );
 		boxes = new List<Box> ();
-        foreach (Transform child_loopVariable in transform.Find("Boxes").transform)
+        foreach (Transform child in transform.Find("Boxes").transform)
         {
-            Transform child = child_loopVariable;
 			Box box = child.GetComponent ( typeof ( Box ) ) as Box;
 			if ( box )
 			{
@@ -74,9 +73,8 @@ public class PresentBox : MonoBehaviour
 		Vector3 boxPos = transform.position;
 		boxPos.x = left;
 		transform.position = boxPos;
-        foreach (Transform child_loopVariable in transform.Find("Shadows").transform)
+        foreach (Transform child in transform.Find("Shadows").transform)
         {
-            Transform child = child_loopVariable;
 			SpriteRenderer shadow = child.GetComponent ( typeof ( SpriteRenderer ) ) as SpriteRenderer;
 			if ( shadow )
 			{

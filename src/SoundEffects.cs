@@ -10,7 +10,7 @@ public class SoundEffects : MonoBehaviour {
 	public static void playSound (string soundName) {
 		if(ScreenManager.enableSFX) {
 			foreach (Transform effect in GameObject.Find("SoundEffects").transform) {
-				AudioSource sound = effect.GetComponent<AudioSource>() as AudioSource;
+				AudioSource sound = effect.GetComponent<AudioSource>();
 				if(sound && effect.name == soundName ) {
 					sound.Play ();
 				}

@@ -58,16 +58,15 @@ public class StaticBoxBase : MonoBehaviour
 	/// </summary>
 	public virtual void  Awake (  ){
 		boxHolder = transform.Find ( "Boxes" );
-		int height = 0;
 		Vector3 holderPos = boxHolder.position;
-		holderPos.y = height;
+		holderPos.y = 0;
 		boxHolder.position = holderPos;
-		((GameObject)transform.Find ( "Shadows" ).gameObject).SetActive ( false );
+		transform.Find ( "Shadows" ).gameObject.SetActive ( false );
 		number = transform.Find ( "Boxes/Number" );
 		number.GetComponent < Canvas > (  ).sortingOrder = 0;
 		numberLabel = number.Find ( "Label" ).GetComponent ( typeof ( UnityEngine.UI.Text ) ) as UnityEngine.UI.Text;
 		// Removes the Animator so it cannot override positions set here.
-		Destroy ( ((Animator)GetComponent ( typeof ( Animator ) ) ) );
+		Destroy ( GetComponent ( typeof ( Animator ) ) );
 		screenManager = ScreenManager.GetInstance();
 	}
 	
@@ -81,7 +80,7 @@ public class StaticBoxBase : MonoBehaviour
 			number.GetComponent < Canvas > (  ).sortingOrder = -11;
 		}
 		else
-			((GameObject)number.gameObject).SetActive ( false );
+			number.gameObject.SetActive ( false );
 		transform.rotation = Quaternion.identity;
 		transform.Rotate ( new Vector3 ( 0 , 0 , 0 ) );
 		setBoxes ();
@@ -92,12 +91,11 @@ public class StaticBoxBase : MonoBehaviour
 	/// keeps pos.
 	/// </summary>
 	public virtual void  setAsCopyBox ( float pos  ){
-		Destroy ( ((Animator)GetComponent ( typeof ( Animator ) ) ) );
+		Destroy ( GetComponent ( typeof ( Animator ) ) );
 		finalPosition = pos;
 		boxes = new List<Box> ();
-		foreach (Transform child_loopVariable in boxHolder)
+		foreach (Transform child in boxHolder)
 		{
-			Transform child = child_loopVariable;
 			Box box = child.GetComponent ( typeof ( Box ) ) as Box;
 			if ( box )
 			{
@@ -123,9 +121,8 @@ public class StaticBoxBase : MonoBehaviour
 	}
 	
 	public virtual void  setAsBoatCopyBox (  ){
-		foreach (Transform child_loopVariable in boxHolder)
+		foreach (Transform child in boxHolder)
 		{
-			Transform child = child_loopVariable;
 			Box box = child.GetComponent ( typeof ( Box ) ) as Box;
 			if ( box )
 			{
@@ -138,7 +135,7 @@ public class StaticBoxBase : MonoBehaviour
 		int level = 15 * screenManager.gameScreen.gameID;
 		number.GetComponent < Canvas > (  ).sortingOrder = 5 + level;
 		number.GetComponent < Canvas > (  ).sortingLayerName = "middle";
-		((GameObject)gameObject).SetActive ( true );
+		gameObject.SetActive ( true );
 	}
 	
 	/// <summary>
@@ -147,9 +144,8 @@ public class StaticBoxBase : MonoBehaviour
 	public virtual void  setBoxes (  ){
 		number.transform.localPosition = new Vector2 ( 0 , 0 );
 		boxes = new List<Box> ();
-        foreach (Transform child_loopVariable in boxHolder)
+        foreach (Transform child in boxHolder)
         {
-            Transform child = child_loopVariable;
 			Box box = child.GetComponent ( typeof ( Box ) ) as Box;
 			if ( box )
 			{
@@ -220,8 +216,8 @@ public class StaticBoxBase : MonoBehaviour
 			Box item = boxes[i];
 			// Truncating shows whether pos falls on a cell, edge or corner, e.g. 0.5 leaves a
 			// fraction of 0.5.
-			int intX = ((int)pos.x );
-			int intY = ((int)pos.y );
+			int intX = (int)pos.x;
+			int intY = (int)pos.y;
 			float diffX = Mathf.Abs ( pos.x - intX );
 			float diffY = Mathf.Abs ( pos.y - intY );
 			if ( diffX > 0 || diffY > 0 )

@@ -173,10 +173,10 @@ public class TouchManager : MonoBehaviour
 					if (col)
 						{
 						
-						Box box =(Box) col.transform.GetComponent<Box>();
+						Box box = col.transform.GetComponent<Box>();
 						if (box)
 							{
-							BoxBase boxbs = box.boxBase as BoxBase;
+							BoxBase boxbs = box.boxBase;
 							if (boxbs)
 								{
 								currentBox = boxbs;
@@ -273,7 +273,7 @@ public class TouchManager : MonoBehaviour
 			for (int i = 0; i < hits.Length; i++)
 				{
 				RaycastHit2D hit = hits [i];
-				Box box =(Box) hits[i].collider.transform.GetComponent<Box>();
+				Box box = hits[i].collider.transform.GetComponent<Box>();
 				if (box)
 					{
 					// The group of the first box hit is locked in for the whole gesture and is

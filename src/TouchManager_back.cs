@@ -160,7 +160,7 @@ public class TouchManager_back : MonoBehaviour
                     Box box = hitCollider.transform.GetComponent<Box>();
                     if (box)
                     {
-                        BoxBase boxBase = box.boxBase as BoxBase;
+                        BoxBase boxBase = box.boxBase;
                         if (boxBase)
                         {
                             this.currentBox = boxBase;
@@ -286,7 +286,7 @@ public class TouchManager_back : MonoBehaviour
                         this.setSliceDirections(hit, box);
                     }
 
-                    if ((UnityEngine.Object)box.boxBase == (UnityEngine.Object)this.firstBoxeBase)
+                    if (box.boxBase == this.firstBoxeBase)
                     {
                         box.setCutPosition(hit, this.sliceDirection);
                         if (!this.boxCollection.Contains(box))
