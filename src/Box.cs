@@ -529,7 +529,7 @@ public class Box : MonoBehaviour {
 		// Send raycast from center of box surface!
 		RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y - 0.55f), Vector2.down, 8f);
 
-		Platform platform = default(Platform);
+		Platform platform = null;
 		
 		if(hit && hit.collider) {
 			platform = hit.collider.GetComponent<Platform>(); // get platform if box already has collider with platform

@@ -246,7 +246,7 @@ public class GameScreen : MonoBehaviour {
 		}
 	}
 
-	private void restEndDelay() {
+	private void resetEndDelay() {
 		startEndDelay = false;
 		startTime = -1;
 	}
@@ -292,7 +292,7 @@ public class GameScreen : MonoBehaviour {
 			CancelInvoke("onLeaveHabour");
 			resetGame = false;
 			deleteLevelAssets();
-			restEndDelay();
+			resetEndDelay();
 			resetBoatDelay();
 			deleteFirework();
 			if(screenManager.dataToSave)
@@ -318,7 +318,7 @@ public class GameScreen : MonoBehaviour {
 		// leaving.
 		if(!isFinished) {
 			resetGame = true;
-			restEndDelay();
+			resetEndDelay();
 			resetBoatDelay();
 			deleteFirework();
 			CancelInvoke("onLeaveHabour");
@@ -361,7 +361,7 @@ public class GameScreen : MonoBehaviour {
 
 	public virtual void startNextGame() {
 		CancelInvoke("onLeaveHabour");
-		restEndDelay();
+		resetEndDelay();
 		resetBoatDelay();
 
 		clearGrid();
@@ -541,7 +541,7 @@ public class GameScreen : MonoBehaviour {
 	public virtual void Update() {
 		if(startEndDelay) {
 			if((Time.time >= startTime+1.5f)) {
-				restEndDelay();
+				resetEndDelay();
 				onEndDelay();
 			}
 		}

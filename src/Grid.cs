@@ -61,7 +61,7 @@ public class Grid : MonoBehaviour {
 			GameObject original = (GameObject)Resources.Load("GridItem", typeof(GameObject));
 			GameObject clone = (GameObject)Instantiate(original, Vector3.zero, Quaternion.identity);
 			clone.transform.SetParent(transform);
-			clone.transform.localPosition = clone.transform.localPosition = new Vector3(negativeWUnits, negativeHUnits, clone.transform.localPosition.z);
+			clone.transform.localPosition = new Vector3(negativeWUnits, negativeHUnits, clone.transform.localPosition.z);
 
 			GridItem gridItem = clone.GetComponent<GridItem>();
 			bool sky = true;
@@ -163,7 +163,7 @@ public class Grid : MonoBehaviour {
 
 	public virtual void checkBoxBaseBackup () {
 		// The backup is restored only when the current shape cannot be placed.
-		if(!checkBoxCollusion(currentBoxBase)){
+		if(!checkBoxCollision(currentBoxBase)){
 			if(boxBaseBackup)
 				resetBoxBaseBackup();
 		}
@@ -358,7 +358,7 @@ public class Grid : MonoBehaviour {
 	/// Returns false when any other shape is falling, when a cell centre lies inside another
 	/// shape's cell (edges count as overlap), or when a cell is past the side or bottom borders.
 	/// </summary>
-	bool checkBoxCollusion (BoxBase box) {
+	bool checkBoxCollision (BoxBase box) {
 
 		for(int i = 0; i < box.boxes.Count; i++){
 			Box tempBox = box.boxes[i];
@@ -464,7 +464,7 @@ public class Grid : MonoBehaviour {
 
 		// Collision is computed first because it gates both the new preview list and the clearing
 		// of markers.
-		insertEnable = checkBoxCollusion(box);
+		insertEnable = checkBoxCollision(box);
 
 		if(insertEnable)
 			previewItems = new List<GridItem>();

@@ -298,7 +298,7 @@ public class Grid_01 : MonoBehaviour
 	/// Returns false if any box of the piece lies inside or on the edge of another piece's box
 	/// square, or lies past the left, right or bottom border. The top is unbounded.
 	/// </summary>
-	private bool checkBoxCollusion(BoxBase box)
+	private bool checkBoxCollision(BoxBase box)
 	{
 		for (int i = 0; i < box.boxes.Count; i++)
 		{
@@ -387,7 +387,7 @@ public class Grid_01 : MonoBehaviour
 	public virtual void searchItems(BoxBase box, Vector3 touchPos, bool moveBox)
 	{
 		box.newBoxBase = null;
-		insertEnable = checkBoxCollusion(box);
+		insertEnable = checkBoxCollision(box);
 		if (insertEnable)
 		{
 			previewItems = new List<GridItem>();

@@ -241,7 +241,7 @@ public class Grid_New : MonoBehaviour
 	/// Returns true only when no box overlaps another group, including touching edges, and every
 	/// box lies inside the left, right and bottom borders. The top is not checked.
 	/// </summary>
-	private bool checkBoxCollusion(BoxBase box)
+	private bool checkBoxCollision(BoxBase box)
 	{
 		for (int i = 0; i < box.boxes.Count; i++) 
 		{
@@ -415,7 +415,7 @@ public class Grid_New : MonoBehaviour
 		box.newBoxBase = null;
 		// A fresh preview list is made only for a valid spot. Otherwise previewItems keeps the
 		// list from the last valid spot.
-		this.insertEnable = this.checkBoxCollusion(box);
+		this.insertEnable = this.checkBoxCollision(box);
 		if (this.insertEnable) this.previewItems = new List<GridItem>();
 		else
 		{

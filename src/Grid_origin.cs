@@ -268,7 +268,7 @@ public class Grid_origin: MonoBehaviour {
 	}
 
 	// check if box inside game area
-	private bool  checkBoxCollusion ( BoxBase box){
+	private bool  checkBoxCollision ( BoxBase box){
 		
 		for (var j = 0;j < box.boxes.Count; j++) {
 			var tempBox = box.boxes[j];
@@ -323,7 +323,7 @@ public class Grid_origin: MonoBehaviour {
 	{		
 		box.newBoxBase = null;
 
-		insertEnable = checkBoxCollusion(box);
+		insertEnable = checkBoxCollision(box);
 		GridItem item;
 		BoxBase boxBase;
 

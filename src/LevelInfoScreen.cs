@@ -48,7 +48,7 @@ public class LevelInfoScreen : MonoBehaviour
 	{
 		set
 		{
-			dat = (LevelData)( value );
+			dat = (LevelData)value;
 		}
 	}
 

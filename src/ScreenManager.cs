@@ -77,12 +77,12 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 		{
 		// A missing or unreadable save file makes loadData throw; the bundled defaults are then
 		// written out and read back.
-		this.dataMain = (DataMain)this.loadData();
+		this.dataMain = this.loadData();
 		}
 		catch(Exception)
 		{
 			this.ResetData();
-			this.dataMain = (DataMain)this.loadData();
+			this.dataMain = this.loadData();
 		}
 		// Must run after dataMain is loaded, because it appends themes to it and saves.
 		this.checkLevelDataUpdate();
@@ -610,7 +610,7 @@ public class ScreenManager : UnityEngine.MonoBehaviour
 	{
 		this.saveResetData(xmlData);
 		// The reset file is read back so dataMain matches what was just written.
-		this.dataMain = (DataMain)this.loadData();
+		this.dataMain = this.loadData();
 		this.themesPanel.resetDataMain(this.dataMain);
 		this.themesPanel.setToStartPosition();
 	}

@@ -28,7 +28,7 @@ public class TouchManager : MonoBehaviour
 	UnityScript.Lang.Array dirStringList = new UnityScript.Lang.Array (new object []{"top", "bottom", "left", "right"});
 	int activeFingerID = -1;
 	Touch currentTouch;
-	void setDefaultPorps ()
+	void setDefaultProps ()
 		{
 		if (!cursor) 
 			{
@@ -159,7 +159,7 @@ public class TouchManager : MonoBehaviour
 					firstBox = null;
 					lastBox = null;
 					firstBoxeBase = null;
-					setDefaultPorps ();
+					setDefaultProps ();
 					firstContact = false;
 					isClosed = false;
 					

@@ -48,7 +48,7 @@ public class TouchManager_back : MonoBehaviour
     /// Runs once per new gesture; while a cursor from the previous gesture still exists, the
     /// current box and action are left as they are.
     /// </summary>
-    private void setDefaultPorps()
+    private void setDefaultProps()
     {
         if (!this.cursor)
         {
@@ -89,7 +89,7 @@ public class TouchManager_back : MonoBehaviour
             return;
         }
 
-        Vector3 touchPos = default(Vector3);
+        Vector3 touchPos = Vector3.zero;
         if (Application.isEditor)
         {
             if (Input.GetMouseButtonDown(0))
@@ -147,7 +147,7 @@ public class TouchManager_back : MonoBehaviour
                 this.firstBox = null;
                 this.lastBox = null;
                 this.firstBoxeBase = null;
-                this.setDefaultPorps();
+                this.setDefaultProps();
                 this.firstContact = false;
                 this.isClosed = false;
                 // A zero-length ray pointing along +z is cast in 2D with a distance of 1, so in
@@ -453,8 +453,8 @@ public class TouchManager_back : MonoBehaviour
     /// </summary>
     private void setSliceBorderCollection()
     {
-        float upperBound = default(float);
-        float lowerBound = default(float);
+        float upperBound = 0;
+        float lowerBound = 0;
         for (int i = 0; i < this.firstBoxeBase.boxes.Count; i++)
         {
             Box box = this.firstBoxeBase.boxes[i];

@@ -82,7 +82,7 @@ public class Utils : MonoBehaviour {
 
     public static string getLocatedLabel(string labelID)
     {
-        object labelText = null;
+        string labelText = null;
 
         if (!String.IsNullOrEmpty(labelID))
         {
@@ -92,7 +92,7 @@ public class Utils : MonoBehaviour {
                 labelText = Main.contentData.ChildNodes[0].SelectSingleNode(Main.lan + "/label[@id=\"" + labelID + "\"]").InnerText;
         }
         
-        return (string)labelText;
+        return labelText;
     }
 	
 	public static Color32 getColor(string nodeID, string attributeName)
