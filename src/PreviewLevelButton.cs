@@ -12,11 +12,11 @@ public class PreviewLevelButton : MonoBehaviour
 	public int id;
 	ScreenManager screenManager;
 	
-	public virtual void init( Themee scp, GameObject p, LevelData levelData, DataHarbour data, DataTheme dTheme )
+	public virtual void init( Themee scp, GameObject parent, LevelData levelData, DataHarbour data, DataTheme dTheme )
 	{
 		screenManager = ScreenManager.GetInstance();
 		scope = scp;
-		parentObject = p;
+		parentObject = parent;
 		dat = levelData;
 		datHarbour = data;
 		dataTheme = dTheme;
